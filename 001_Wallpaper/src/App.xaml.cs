@@ -1,0 +1,572 @@
+/*
+ * Runs the wallpaper app's startup in a fixed order from the constructor. It stops a second copy,
+ * assigns A/B groups, sends the start and install reports, hooks crash reporting, signs in
+ * automatically and applies the saved zoom. The shared static fields carry the test groups, the
+ * data platform and the auto-start flag to the rest of the program. Exit code 100 marks a quiet
+ * exit that skips the exit report and the wallpaper cleanup. A separate set of methods copies,
+ * installs, updates, starts and stops the background Windows service.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Configuration.Install;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using TorlaVex.Account;
+using TorlaVex.Analysis;
+using TorlaVex.Common.Args;
+using TorlaVex.Common.Enums;
+using TorlaVex.Common.Utility;
+using TorlaVex.Payment;
+using SingleInstanceApp;
+using Wallpaper.ABTest.Group;
+using Wallpaper.Helpers;
+using Wallpaper.InstallerDataReport;
+
+namespace Wallpaper
+{
+    public partial class App : Application, ISingleInstance
+    {
+        private const string AppName = "Torlavex.Wallpaper";
+
+        /// <summary>
+        /// Set once by ABTestSetting at startup and read through the class from elsewhere.
+        /// </summary>
+        public static PriceTestGroup TestGroup;
+        public static AlgorithmTestGroup CurrentAlgorithmTestGroup;
+        public static bool IsStartupByAuto = false;
+        /// <summary>
+        /// Picks the analytics channel; the SEM config retry in SemDataGet runs only for SemQihoo
+        /// and SemBaidu.
+        /// </summary>
+        public static DataServicesPlatform platform = DataServicesPlatform.Official;
+
+        private string FixedSddress;
+        /// <summary>
+        /// Points at the service executable in the install directory, not at the copy under
+        /// AppData, and is the path handed to the elevated installer.
+        /// </summary>
+        private string serviceFilePath = AppDomain.CurrentDomain.BaseDirectory + "WallpaperService.exe";
+        private string serviceName = "WallpaperService";
+        private string programPath = AppDomain.CurrentDomain.BaseDirectory + "WallpaperServiceWPF.exe";
+
+        public App()
+        {
+            InitializeComponent();
+            // Implicit styles keyed by Window do not reach subclasses such as MainWindow, so the
+            // theme's Window style is made the default Style for every Window.
+            FrameworkElement.StyleProperty.OverrideMetadata(typeof(Window), new FrameworkPropertyMetadata
+            {
+                DefaultValue = FindResource(typeof(Window))
+            });
+            // Must stay first so a second instance asks for shutdown with code 100 before it
+            // reports anything.
+            VoidSameProgress();
+            Exit += App_Exit;
+            // Runs before Report_Start, so both group keys are already in the analytics user info
+            // when the start report is sent.
+            ABTestSetting();
+            AnalysisReportHelper.Report_Start(platform);
+            // The first-run flag becomes the isActive argument of SemDataGet.
+            bool isFirstRun = InstallHelper.IsFirstRun();
+            SemDataGet(isFirstRun);
+            RegisterException();
+            Login();
+            ChangeTheScale();
+        }
+
+        #region 服务
+
+        public async void InstallStartupServices()
+        {
+            // The service files live in a fixed folder under the roaming AppData folder, which is
+            // created if absent.
+            string serviceFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "WallpaperService");
+            DirectoryInfo directory = new DirectoryInfo(serviceFolder);
+            if (!directory.Exists)
+            {
+                directory.Create();
+            }
+
+            string sourceFolder = AppDomain.CurrentDomain.BaseDirectory + "WindowsService";
+            string targetFolder = serviceFolder;
+            // Files are copied only when the service executable is missing there, so an existing
+            // copy is never refreshed here; a file that fails to copy is skipped and the loop
+            // moves on.
+            if (!File.Exists(serviceFolder + "\\WallpaperService.exe"))
+            {
+                foreach (string file in Directory.GetFiles(sourceFolder))
+                {
+                    try
+                    {
+                        string fileName = Path.GetFileName(file);
+                        string targetFile = Path.Combine(targetFolder, fileName);
+                        File.Copy(file, targetFile, true);
+                        Console.WriteLine("复制文件：" + fileName);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+            Console.WriteLine("所有文件已复制完成。");
+            FixedSddress = serviceFolder;
+
+            if (IsServiceExisted(serviceName))
+            {
+                string serviceVersion = FileVersionInfo.GetVersionInfo(FixedSddress + "\\WallpaperService.exe").FileVersion;
+                if (ResourceAssembly.GetName().Version.ToString() != serviceVersion.ToString())
+                {
+                    // The helper is started through the shell with the runas verb, which needs
+                    // UseShellExecute, so Windows asks for elevation; if the user declines,
+                    // Process.Start throws and the error only goes to the console.
+                    string arguments = "UpdateServer \"" + serviceFilePath + "\"";
+                    ProcessStartInfo startInfo = new ProcessStartInfo
+                    {
+                        FileName = AppDomain.CurrentDomain.BaseDirectory + "ConsoleApp2.exe",
+                        Arguments = arguments,
+                        Verb = "runas",
+                        UseShellExecute = true,
+                        CreateNoWindow = true,
+                        WindowStyle = ProcessWindowStyle.Hidden
+                    };
+                    try
+                    {
+                        Process.Start(startInfo);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine("Error: " + ex.Message);
+                    }
+                }
+            }
+            else
+            {
+                // Without an installed service, the same helper is run with the InstallationServer
+                // command instead of UpdateServer.
+                string arguments = "InstallationServer \"" + serviceFilePath + "\"";
+                ProcessStartInfo startInfo = new ProcessStartInfo
+                {
+                    FileName = AppDomain.CurrentDomain.BaseDirectory + "ConsoleApp2.exe",
+                    Arguments = arguments,
+                    Verb = "runas",
+                    UseShellExecute = true,
+                    CreateNoWindow = true
+                };
+                try
+                {
+                    Process.Start(startInfo);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("Error: " + ex.Message);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Compares names ignoring case; if the services cannot be listed it returns false, which
+        /// sends the caller down the install path.
+        /// </summary>
+        private bool IsServiceExisted(string serviceName)
+        {
+            try
+            {
+                foreach (ServiceController controller in ServiceController.GetServices())
+                {
+                    if (controller.ServiceName.ToLower() == serviceName.ToLower())
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private void InstallService(string serviceFilePath)
+        {
+            try
+            {
+                // AssemblyInstaller runs the installer classes inside the given executable; Commit
+                // must get the same saved-state dictionary that Install filled.
+                using (AssemblyInstaller installer = new AssemblyInstaller())
+                {
+                    installer.UseNewContext = true;
+                    installer.Path = serviceFilePath;
+                    IDictionary savedState = new Hashtable();
+                    installer.Install(savedState);
+                    installer.Commit(savedState);
+                }
+            }
+            catch (Exception ex)
+            {
+                HandyControl.Controls.MessageBox.Show(ex.Message.ToString(), null, MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
+            }
+        }
+
+        private void UninstallService(string serviceFilePath)
+        {
+            try
+            {
+                using (AssemblyInstaller installer = new AssemblyInstaller())
+                {
+                    installer.UseNewContext = true;
+                    installer.Path = serviceFilePath;
+                    // Any failure while uninstalling is swallowed, so the caller gets no signal.
+                    installer.Uninstall(null);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void ServiceStart(string serviceName)
+        {
+            try
+            {
+                using (ServiceController controller = new ServiceController(serviceName))
+                {
+                    // Starts only a Stopped service and stops only a Running one; pending states
+                    // are left alone and errors are ignored.
+                    if (controller.Status == ServiceControllerStatus.Stopped)
+                    {
+                        controller.Start();
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void ServiceStop(string serviceName)
+        {
+            try
+            {
+                using (ServiceController controller = new ServiceController(serviceName))
+                {
+                    if (controller.Status == ServiceControllerStatus.Running)
+                    {
+                        controller.Stop();
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Reads the PaymentSuffixAttribute on the enum member by reflection and falls back to the
+        /// member name, so a member without the attribute returns, for example, "Official".
+        /// </summary>
+        public static string GetChannelCustomAttributes(DataServicesPlatform value)
+        {
+            MemberInfo member = value.GetType().GetMember(value.ToString()).FirstOrDefault();
+            string suffix = member?.GetCustomAttribute<PaymentSuffixAttribute>()?.Value;
+            return suffix ?? value.ToString();
+        }
+
+        private void ChangeTheScale()
+        {
+            foreach (ResourceDictionary dictionary in Current.Resources.MergedDictionaries)
+            {
+                // Finds the zoom dictionary by its exact relative source string and swaps its
+                // Source in place, which reloads the resources at the new scale; only the first
+                // match is changed.
+                if (dictionary.Source?.OriginalString == "ScaleMultiplierResource/InterfaceZoomRatio.xaml")
+                {
+                    // The three known Zoomtype values select the base, 09 and 07 dictionaries; any
+                    // other value, empty included, falls back to the base file.
+                    switch (ConfigHelper.Instance.Zoomtype)
+                    {
+                        case "大":
+                            dictionary.Source = new Uri("/ScaleMultiplierResource/InterfaceZoomRatio.xaml", UriKind.Relative);
+                            return;
+                        case "中":
+                            dictionary.Source = new Uri("/ScaleMultiplierResource/InterfaceZoomRatio09.xaml", UriKind.Relative);
+                            return;
+                        case "小":
+                            dictionary.Source = new Uri("/ScaleMultiplierResource/InterfaceZoomRatio07.xaml", UriKind.Relative);
+                            return;
+                        default:
+                            dictionary.Source = new Uri("/ScaleMultiplierResource/InterfaceZoomRatio.xaml", UriKind.Relative);
+                            return;
+                    }
+                }
+            }
+        }
+
+        public void SemDataGet(bool isActive)
+        {
+            // Each non-empty field of the install report result is copied into the analytics user
+            // info under the key shown; a null model adds nothing.
+            SEMReportModel model = SEMDataReport.SendDownloaderMsg(ConvertType.Active, isActive, "");
+            if (!string.IsNullOrEmpty(model?.keywordId))
+            {
+                AnalysisManager.AddUserInfoKeyValue("kid", model.keywordId);
+            }
+            if (!string.IsNullOrEmpty(model?.downExeName))
+            {
+                AnalysisManager.AddUserInfoKeyValue("downExexName", model.downExeName);
+            }
+            if (!string.IsNullOrEmpty(model?.creativeid))
+            {
+                AnalysisManager.AddUserInfoKeyValue("creativeid", model.creativeid);
+            }
+            if (!string.IsNullOrEmpty(model?.groupid))
+            {
+                AnalysisManager.AddUserInfoKeyValue("groupid", model.groupid);
+            }
+            if (!string.IsNullOrEmpty(model?.planid))
+            {
+                AnalysisManager.AddUserInfoKeyValue("planid", model.planid);
+            }
+            if (!string.IsNullOrEmpty(model?.qhclickid))
+            {
+                AnalysisManager.AddUserInfoKeyValue("qhclickid", model.qhclickid);
+            }
+            if (!string.IsNullOrEmpty(model?.pageVersion))
+            {
+                AnalysisManager.AddUserInfoKeyValue("pageVersion", model.pageVersion);
+            }
+
+            if (platform == DataServicesPlatform.SemQihoo || platform == DataServicesPlatform.SemBaidu)
+            {
+                // Retries the SEM config download while it is still missing: counts reaches 1, 2
+                // and 3 for up to three tries a second apart, and at 4 the loop returns.
+                int counts = 0;
+                Task task = new Task(async () =>
+                {
+                    while (true)
+                    {
+                        counts++;
+                        if (counts < 4 && SemHelp.config_dic == null)
+                        {
+                            SemHelp.CompletDownConfigFile();
+                            // On a first run the activation report is sent again, now with false,
+                            // after each try.
+                            if (isActive)
+                            {
+                                SEMDataReport.SendDownloaderMsg(ConvertType.Active, false, "");
+                            }
+                        }
+                        else
+                        {
+                            return;
+                        }
+                        await Task.Delay(1000);
+                    }
+                });
+                task.Start();
+            }
+        }
+
+        private void ABTestSetting()
+        {
+            // Initialize must come before the group lookups; IsNewUser is passed so the group call
+            // can tell new users from existing ones.
+            ABTest.ABTest.Initialize();
+            PriceTestGroup priceGroup = ABTest.ABTest.NewUserGetRoleGroup<PriceTestGroup>("PriceTestGroup", InstallHelper.IsNewUser);
+            AlgorithmTestGroup algorithmGroup = ABTest.ABTest.NewUserGetRoleGroup<AlgorithmTestGroup>("AlgorithmTestGroup", InstallHelper.IsNewUser);
+            TestGroup = priceGroup;
+            CurrentAlgorithmTestGroup = algorithmGroup;
+            AnalysisManager.AddUserInfoKeyValue("PriceTestGroup", priceGroup.ToString());
+            AnalysisManager.AddUserInfoKeyValue("AlgorithmTestGroup", CurrentAlgorithmTestGroup.ToString());
+        }
+
+        private void Login()
+        {
+            UWPPlatformCheckTool.CheckUWPAsWin32();
+            // Account and payment are given identical arguments plus the app version.
+            AccountManager.Initialize("YOUR_PAYMENT_APP_ID", "YOUR_PRODUCT_ID", "YOUR_APP_SECRET", "YOUR_MERCHANT_ID", "YOUR_PARTNER_ID", "YOUR_PRIVATE_KEY", ResourceAssembly.GetName().Version.ToString());
+            PaymentManager.Initialize("YOUR_PAYMENT_APP_ID", "YOUR_PRODUCT_ID", "YOUR_APP_SECRET", "YOUR_MERCHANT_ID", "YOUR_PARTNER_ID", "YOUR_PRIVATE_KEY", ResourceAssembly.GetName().Version.ToString());
+            // The handler is attached before LoginByAuto, so a sign-in that ends during that call
+            // is still reported.
+            AccountManager.Instance.LoginStatusChanged += Instance_LoginStatusChanged;
+            AccountManager.Instance.LoginByAuto();
+            // Resets the coupon flag once 12 or more hours have passed since the last collection,
+            // e.g. collected at 08:00 and checked at 20:00 gives 12 hours.
+            if ((DateTime.Now - ConfigHelper.Instance.CouponCollectionTime).TotalHours >= 12d)
+            {
+                ConfigHelper.Instance.IsGetCoupon = false;
+            }
+        }
+
+        private void Instance_LoginStatusChanged(object sender, LoginStatusArgs e)
+        {
+            if (e.LoginStatus == LoginStatus.LoginSuccess)
+            {
+                AnalysisReportHelper.Report_LoginSuccess(AccountManager.Instance.CurrentAccount.UserName, AccountManager.Instance.CurrentAccount.NickName);
+            }
+        }
+
+        private void App_Exit(object sender, ExitEventArgs e)
+        {
+            // Code 100 comes from the duplicate-instance and signal shutdowns, which leave the
+            // exit report and the desktop wallpaper alone.
+            if (e.ApplicationExitCode != 100)
+            {
+                AnalysisReportHelper.Report_Exit();
+                Models.Wallpaper.CleanDesktopWallpaper();
+            }
+        }
+
+        private void VoidSameProgress()
+        {
+            // On a second launch the single-instance library cleans up and the app asks to shut
+            // down with code 100.
+            if (!SingleInstance<App>.InitializeAsFirstInstance(AppName))
+            {
+                SingleInstance<App>.Cleanup();
+                Shutdown(100);
+            }
+        }
+
+        #region 异常处理
+
+        private void RegisterException()
+        {
+            // Hooks every unhandled-exception path: UI dispatcher, application, unobserved tasks
+            // and the whole AppDomain.
+            Dispatcher.UnhandledException += Dispatcher_UnhandledException;
+            DispatcherUnhandledException += App_DispatcherUnhandledException;
+            TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+        }
+
+        private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
+        {
+            // Marking the exception observed keeps it from escalating; it is only reported.
+            e.SetObserved();
+            string message = e.Exception.Message;
+            if (e.Exception.InnerException != null)
+            {
+                message += e.Exception.InnerException.StackTrace;
+            }
+            message += e.Exception.StackTrace;
+            AnalysisReportHelper.Report_Exception(e.Exception);
+        }
+
+        private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            // Setting Handled keeps the UI running after the exception has been reported.
+            e.Handled = true;
+            string message = e.Exception.Message;
+            if (e.Exception.InnerException != null)
+            {
+                message += e.Exception.InnerException.StackTrace;
+            }
+            message += e.Exception.StackTrace;
+            AnalysisReportHelper.Report_Exception(e.Exception);
+        }
+
+        private void Dispatcher_UnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            // Same handling as the application-level handler, attached to the dispatcher's own
+            // event.
+            e.Handled = true;
+            string message = e.Exception.Message;
+            if (e.Exception.InnerException != null)
+            {
+                message += e.Exception.InnerException.StackTrace;
+            }
+            message += e.Exception.StackTrace;
+            AnalysisReportHelper.Report_Exception(e.Exception);
+        }
+
+        private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            try
+            {
+                StringBuilder builder = new StringBuilder();
+                if (e.IsTerminating)
+                {
+                    builder.Append("非UI线程发生致命错误");
+                }
+                builder.Append("非UI线程异常：");
+                // The builder text is only assembled here; the report gets the exception object
+                // itself.
+                if (e.ExceptionObject is Exception exception)
+                {
+                    builder.Append(exception.ToString());
+                }
+                else
+                {
+                    builder.Append(e.ExceptionObject);
+                }
+                // If the thrown object is not an Exception the cast fails, and the catch reports
+                // that failure instead.
+                AnalysisReportHelper.Report_Exception((Exception)e.ExceptionObject);
+            }
+            catch (Exception ex)
+            {
+                AnalysisReportHelper.Report_Exception(ex);
+            }
+            finally
+            {
+                // Always ends the process with exit code 0, whether or not the report succeeded.
+                Environment.Exit(0);
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Returns true with no action for null args.
+        /// </summary>
+        public bool SignalExternalCommandLineArgs(IList<string> args)
+        {
+            if (args != null)
+            {
+                // A request whose first argument is this executable's own path brings the existing
+                // main window back to normal size, activates it, puts it back in the taskbar and
+                // returns false.
+                if (args[0] == Process.GetCurrentProcess().MainModule.FileName)
+                {
+                    if (MainWindow != null)
+                    {
+                        MainWindow.WindowState = WindowState.Normal;
+                        MainWindow.Activate();
+                        MainWindow.ShowInTaskbar = true;
+                    }
+                    return false;
+                }
+
+                // For any other arguments, shutdown with code 100 is queued after one second and
+                // marshalled back to the UI thread.
+                Task.Run(() =>
+                {
+                    Task.Delay(1000).Wait();
+                    Dispatcher.Invoke(() => Shutdown(100));
+                });
+                return true;
+            }
+            return true;
+        }
+
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            // The first argument must be exactly "startup" after trimming, case included, to mark
+            // an automatic start.
+            if (e.Args.Length != 0 && e.Args[0].Trim().Equals("startup"))
+            {
+                IsStartupByAuto = true;
+            }
+        }
+    }
+}

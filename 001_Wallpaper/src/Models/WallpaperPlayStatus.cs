@@ -1,0 +1,12 @@
+namespace Wallpaper.Models
+{
+    /// <summary>
+    /// Tells an automatic pause from one the user made.
+    /// </summary>
+    public enum WallpaperPlayStatus
+    {
+        Playing,
+        AutoPause,
+        ManulPause
+    }
+}

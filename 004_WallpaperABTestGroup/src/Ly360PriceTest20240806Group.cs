@@ -1,0 +1,11 @@
+namespace Wallpaper.ABTest.Group
+{
+    /// <summary>
+    /// The first member, A, is the fallback group, so member order matters.
+    /// </summary>
+    public enum Ly360PriceTest20240806Group
+    {
+        A,
+        B
+    }
+}

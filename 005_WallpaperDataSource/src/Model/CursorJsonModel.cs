@@ -1,0 +1,10 @@
+namespace Wallpaper.DataSource.Model
+{
+    /// <summary>
+    /// Adds nothing; every field comes from BeautificationBaseJsonModel.
+    /// </summary>
+    public class CursorJsonModel : BeautificationBaseJsonModel
+    {
+
+    }
+}

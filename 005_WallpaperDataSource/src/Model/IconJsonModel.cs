@@ -1,0 +1,7 @@
+namespace Wallpaper.DataSource.Model
+{
+    public class IconJsonModel : BeautificationBaseJsonModel
+    {
+        
+    }
+}

@@ -1,0 +1,6 @@
+namespace Wallpaper.DataSource.Model
+{
+    public class StartMenuJsonModel : BeautificationBaseJsonModel
+    {
+    }
+}
