@@ -174,7 +174,7 @@ namespace Wallpaper
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
-            g.Dispose();
+            g?.Dispose();
         }
     }
     public class Sheep   
