@@ -18,6 +18,30 @@ namespace Wallpaper.Infrastructure.Enum
 
         _2K = 3,
 
-        _4K = 4
+        _4K = 4,
+
+        /// <summary>
+        /// 预览图
+        /// </summary>
+        Resolution_Visual = 5,
+
+        /// <summary>
+        /// 描述（详情）图
+        /// </summary>
+        Resolution_Description = 6,
+
+        Resolution_1080P_2K = 7,
+
+        Resolution_2K_4K = 8,
+
+        /// <summary>
+        /// 用户导入的原文件（本地整图，与 1080P/2K 整图同类）
+        /// </summary>
+        Original = 9,
+
+        /// <summary>
+        /// 用户导入的缩略图，即预览图
+        /// </summary>
+        Thumbnail = Resolution_Visual
     }
 }

@@ -12,6 +12,25 @@ namespace Wallpaper.Infrastructure.Enum
         Video = 1,
         Web = 2,
         Exe = 3,
-        Beautification = 4
+        Beautification = 4,
+
+        // Names the callers use for the same kinds.
+        Normal = Picture,
+        static_ = Picture,
+        Wallpaper = Picture,
+        StaticWallpaper = Picture,
+        A = Picture,
+        Animation = Video,
+        dynamic = Video,
+        Dynamic = Video,
+        AnimatedWallpaper = Video,
+        DynamicWallpaper = Video,
+        TaskBar = Beautification,
+        DesktopBeautification = TaskBar,
+
+        /// <summary>
+        /// 用户自定义（轮播）
+        /// </summary>
+        Customization = 5
     }
 }
