@@ -84,7 +84,7 @@ namespace Wallpaper
             // A user counts as new only when the install date is today's date, so a second-day
             // launch counts as existing.
             bool isNewUser = InstallHelper.GetInstallDateTime().Date == DateTime.Today.Date;
-            ABTest.ABTest.Initialize();
+            ABTest.ABTest.Initialize(App.platform);
             var result = ABTest.ABTest.NewUserGetRoleGroup<PriceTestGroup>(nameof(PriceTestGroup), isNewUser);
             TestGroup = result;
             // The assigned group is attached to analytics user info so that reports can be split

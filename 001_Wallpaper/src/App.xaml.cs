@@ -380,7 +380,7 @@ namespace Wallpaper
         {
             // Initialize must come before the group lookups; IsNewUser is passed so the group call
             // can tell new users from existing ones.
-            ABTest.ABTest.Initialize();
+            ABTest.ABTest.Initialize(App.platform);
             PriceTestGroup priceGroup = ABTest.ABTest.NewUserGetRoleGroup<PriceTestGroup>("PriceTestGroup", InstallHelper.IsNewUser);
             AlgorithmTestGroup algorithmGroup = ABTest.ABTest.NewUserGetRoleGroup<AlgorithmTestGroup>("AlgorithmTestGroup", InstallHelper.IsNewUser);
             TestGroup = priceGroup;

@@ -17,6 +17,10 @@ namespace Wallpaper.ABTest.Group
         [Description("对照组")]
         ContrastPrice,
         [Description("实验组")]
-        ExperimentPrice
+        ExperimentPrice,
+
+        TestGroupA, TestGroupG, TestGroupH, TestGroupI, TestGroupJ, TestGroupK,
+        A0, A1, A2, A3, A4,
+        Summer
     }
 }

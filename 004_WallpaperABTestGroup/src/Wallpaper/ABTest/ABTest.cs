@@ -52,7 +52,7 @@ namespace Wallpaper.ABTest
                 if (isNewUser)
                 {
                     //判断服务端是否打开测试
-                    if (ABGroupInstance?.ABGroups?.Count() > 0 && ABGroupInstance?.ABGroups?.FirstOrDefault(x => x.ABTestName == testName && x.IsOpen == 1 && x.DataServicesPlatform?.Length > 0 && x.DataServicesPlatform.Contains(Platform.ToString())) is ABGroupDetail group)
+                    if (ABGroupInstance?.ABGroups?.Count() > 0 && ABGroupInstance?.ABGroups?.FirstOrDefault(x => x.ABTestName == testName && x.IsOpen == 1 && x.PublishPlatform?.Length > 0 && x.PublishPlatform.Contains(Platform.ToString())) is ABGroupDetail group)
                     {
                         if (group.Weights?.Count() > 0)
                         {
