@@ -45,6 +45,11 @@ namespace Wallpaper.Config
 
         public static string AbroadOssUrl { get; set; } = ConfigurationManager.AppSettings["AbroadOssUrl"];
 
+        /// <summary>
+        /// Base address of the backend REST API.
+        /// </summary>
+        public static string ApiUrl { get; set; } = ConfigurationManager.AppSettings["ApiUrl"] ?? "http://localhost:5080/";
+
         static bool Flag(string name)
         {
             return bool.TryParse(ConfigurationManager.AppSettings[name], out var value) && value;

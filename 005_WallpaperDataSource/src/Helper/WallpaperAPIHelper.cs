@@ -12,7 +12,7 @@ namespace Wallpaper.DataSource.Helper;
 /// </summary>
 public class WallpaperAPIHelper
 {
-    private const string API_URL = "";
+    private static readonly string API_URL = Config.AppConfigManager.ApiUrl;
 
     private const string GetCategoriseUrl = "get_categories";
 
@@ -86,9 +86,9 @@ public class WallpaperAPIHelper
     private const string CreateBubbleTextUrl = "create_bubble_text";
 
     /// <summary>
-    /// One shared RestClient for all requests; requests carry only a relative endpoint name.
+    /// One shared RestClient on API_URL for all requests; requests carry only a relative endpoint name.
     /// </summary>
-    static RestClient client = new RestClient();
+    static RestClient client = new RestClient(API_URL);
 
     /// <summary>
     /// Categories are fetched once per process and never refreshed; a failed fetch leaves Cache
