@@ -2,9 +2,9 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
-using NetPower.Account;
-using NetPower.Common.Args;
-using NetPower.Common.Enums;
+using TorlaVex.Account;
+using TorlaVex.Common.Args;
+using TorlaVex.Common.Enums;
 using Wallpaper.Helpers;
 using WPFControl.Extensions;
 

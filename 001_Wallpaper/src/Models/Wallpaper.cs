@@ -336,7 +336,7 @@ namespace Wallpaper.Models
                 if (Type == WallpaperType.Animation)//如果是动态壁纸
                 {
                     // The || short-circuits, so CurrentAccount is read only when IsLogin is true.
-                    if (!NetPower.Account.AccountManager.Instance.IsLogin || !NetPower.Account.AccountManager.Instance.CurrentAccount.IsVip)//没登录，没开通
+                    if (!TorlaVex.Account.AccountManager.Instance.IsLogin || !TorlaVex.Account.AccountManager.Instance.CurrentAccount.IsVip)//没登录，没开通
                     {
                         return false;
                     }

@@ -17,8 +17,8 @@ using System.Threading.Tasks;
 using Wallpaper.Models.JsonModels;
 using System.Collections.Generic;
 
-using NetPower.Common.Enums;
-using NetPower.ServerCommunicate.JsonModel;
+using TorlaVex.Common.Enums;
+using TorlaVex.ServerCommunicate.JsonModel;
 
 namespace Wallpaper.Services
 {

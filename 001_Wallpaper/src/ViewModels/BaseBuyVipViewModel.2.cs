@@ -1,10 +1,10 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using NetPower.Account;
-using NetPower.Common.Enums;
-using NetPower.Payment;
-using NetPower.Payment.Model;
-using NetPower.ServerCommunicate.CommonModel;
+using TorlaVex.Account;
+using TorlaVex.Common.Enums;
+using TorlaVex.Payment;
+using TorlaVex.Payment.Model;
+using TorlaVex.ServerCommunicate.CommonModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -478,7 +478,7 @@ namespace Wallpaper.ViewModels
             // price configuration.
             if (fromOss == false)
             {
-                items = await this.GetPrivilegeFromNetPowerServer(priceId);
+                items = await this.GetPrivilegeFromTorlaVexServer(priceId);
             }
             else
             {
@@ -512,7 +512,7 @@ namespace Wallpaper.ViewModels
         /// 从服务器获取价格信息
         /// </summary>
         /// <returns></returns>
-        private async Task<PrivilegeItem[]> GetPrivilegeFromNetPowerServer(params string[] functionId)
+        private async Task<PrivilegeItem[]> GetPrivilegeFromTorlaVexServer(params string[] functionId)
         {
             List<PrivilegeItem> ret = new List<PrivilegeItem>();
 

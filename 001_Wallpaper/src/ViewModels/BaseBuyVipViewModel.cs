@@ -10,11 +10,11 @@
  */
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using NetPower.Account;
-using NetPower.Common.Enums;
-using NetPower.Payment;
-using NetPower.Payment.Model;
-using NetPower.ServerCommunicate.CommonModel;
+using TorlaVex.Account;
+using TorlaVex.Common.Enums;
+using TorlaVex.Payment;
+using TorlaVex.Payment.Model;
+using TorlaVex.ServerCommunicate.CommonModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -590,7 +590,7 @@ namespace Wallpaper.ViewModels
 
             if (!fromOss)
             {
-                pricEntities = await GetPrivilegeFromNetPowerServer(priceId);
+                pricEntities = await GetPrivilegeFromTorlaVexServer(priceId);
             }
             else
             {
@@ -639,7 +639,7 @@ namespace Wallpaper.ViewModels
         /// is fetched and added first, then a from the cache, so the result is ordered
         /// fetched-first.
         /// </summary>
-        private async Task<PrivilegeItem[]> GetPrivilegeFromNetPowerServer(params string[] functionId)
+        private async Task<PrivilegeItem[]> GetPrivilegeFromTorlaVexServer(params string[] functionId)
         {
             List<PrivilegeItem> ret = new List<PrivilegeItem>();
             // Except also drops duplicate ids, so an id passed twice is fetched at most once.
@@ -692,7 +692,7 @@ namespace Wallpaper.ViewModels
                 FormatterPrice = "￥" + v.Price.ToString(),
                 FormatterDiscountPrice = "￥" + (v.Price * v.Discount).ToString(),
                 Unit = "CNY",
-                Category = NetPower.Common.Enums.PrivilegeCategoryHelper.ToPrivilegeCategory(v.BuyCount.ToString()),
+                Category = TorlaVex.Common.Enums.PrivilegeCategoryHelper.ToPrivilegeCategory(v.BuyCount.ToString()),
             }).ToArray();
         }
         #endregion

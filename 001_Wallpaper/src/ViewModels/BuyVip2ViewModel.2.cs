@@ -2,10 +2,10 @@ using GalaSoft.MvvmLight.Command;
 using HandyControl.Controls;
 using HandyControl.Data;
 using HandyControl.Tools.Extension;
-using NetPower.Account;
-using NetPower.Common.Args;
-using NetPower.Common.Enums;
-using NetPower.Payment.Model;
+using TorlaVex.Account;
+using TorlaVex.Common.Args;
+using TorlaVex.Common.Enums;
+using TorlaVex.Payment.Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
@@ -496,7 +496,7 @@ namespace Wallpaper.ViewModels
 
         public void CustomerService()
         {
-            NetPower.WPFControl.Controls.CustomerServiceDialog customerServiceDialog = new NetPower.WPFControl.Controls.CustomerServiceDialog();
+            TorlaVex.WPFControl.Controls.CustomerServiceDialog customerServiceDialog = new TorlaVex.WPFControl.Controls.CustomerServiceDialog();
 
             customerServiceDialog.Owner = Application.Current.MainWindow;
             customerServiceDialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;

@@ -6,7 +6,7 @@ using Wallpaper.Helpers;
 using Wallpaper.Infrastructure.Models;
 using Wallpaper.Views;
 using Wallpaper.Views.Dialog;
-using NetPower.WPFControl.Controls;
+using TorlaVex.WPFControl.Controls;
 using System.Windows;
 
 namespace Wallpaper.ViewModels

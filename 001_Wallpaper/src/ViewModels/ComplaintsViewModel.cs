@@ -372,7 +372,7 @@ namespace Wallpaper.ViewModels
             multipartdata.Add("appBundle", "YOUR_APP_BUNDLE_ID");
             multipartdata.Add("phoneNo", ComplaintsWindow.MobilePhoneText.Text);
             multipartdata.Add("orderNo", ComplaintsWindow.OrderNumber.Text);
-            multipartdata.Add("userId", NetPower.Account.AccountManager.Instance.CurrentAccount?.Id);
+            multipartdata.Add("userId", TorlaVex.Account.AccountManager.Instance.CurrentAccount?.Id);
             multipartdata.Add("reasons", ComplaintsWindow.ComplaintDetails.Text + "\r\n版本号：" + currentversion + "\r\n渠道：" + App.platform);
             multipartdata.Add("systemType", "windows");
             multipartdata.Add("appName", productname);

@@ -9,7 +9,7 @@ using HandyControl.Tools.Extension;
 using Wallpaper.Views;
 using Wallpaper.Views.Dialog;
 using Wallpaper.Tools;
-using NetPower.Account;
+using TorlaVex.Account;
 
 namespace Wallpaper.ViewModels
 {

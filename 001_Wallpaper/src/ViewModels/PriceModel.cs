@@ -1,6 +1,6 @@
-using NetPower.Common.Args;
-using NetPower.Common.Enums;
-using NetPower.Payment.Model;
+using TorlaVex.Common.Args;
+using TorlaVex.Common.Enums;
+using TorlaVex.Payment.Model;
 using System;
 
 namespace Wallpaper.ViewModels

@@ -5,7 +5,7 @@ using System;
 using Wallpaper.Helpers;
 using Wallpaper.Infrastructure.Models;
 using Wallpaper.Views.Dialog;
-using NetPower.WPFControl.Controls;
+using TorlaVex.WPFControl.Controls;
 using System.Windows;
 
 namespace Wallpaper.ViewModels

@@ -10,7 +10,7 @@
  */
 using HandyControl.Controls;
 using HandyControl.Tools.Extension;
-using NetPower.Account;
+using TorlaVex.Account;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

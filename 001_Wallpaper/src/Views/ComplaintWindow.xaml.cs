@@ -31,9 +31,9 @@ namespace Wallpaper.Views
 
             // Three platform values get the alternative logo and every other platform gets the
             // default one; both images load from pack URIs inside the Wallpaper assembly.
-            if (App.platform == NetPower.Common.Enums.DataServicesPlatform.联想
-                || App.platform == NetPower.Common.Enums.DataServicesPlatform.联想应用商店
-                || App.platform == NetPower.Common.Enums.DataServicesPlatform.联想软件商店)
+            if (App.platform == TorlaVex.Common.Enums.DataServicesPlatform.联想
+                || App.platform == TorlaVex.Common.Enums.DataServicesPlatform.联想应用商店
+                || App.platform == TorlaVex.Common.Enums.DataServicesPlatform.联想软件商店)
             {
                 this.Picture.Source = new BitmapImage(new Uri("pack://application:,,,/Wallpaper;component/Images/logoBig_evritra.png"));
             }
