@@ -80,6 +80,25 @@ namespace Wallpaper.Tests
         }
 
         [Fact]
+        public void AnUnreachableStorageKeepsTheCachedCatalogue()
+        {
+            _ = DataSourceHelper.OssDS;
+            var url = AppConfigManager.OssUrl;
+            try
+            {
+                AppConfigManager.OssUrl = new Uri(Path.Combine(TestStorage.Folder, "missing") + "/").AbsoluteUri;
+                var offline = Reloaded();
+                Assert.Equal(2, offline.OssDS.WallpaperModels.Count);
+                Assert.Empty(offline.SearchWordModels);
+                Assert.Null(offline.DownloadWallpaperAsync(TestStorage.Sky, ResolutionType.Resolution_Description, null).Result);
+            }
+            finally
+            {
+                AppConfigManager.OssUrl = url;
+            }
+        }
+
+        [Fact]
         public void SizesAreTheFilesOwn()
         {
             var (width, height, length) = DataSourceHelper.GetWallpaperSize(true, TestStorage.Sea, ResolutionType.Resolution_2K_4K);
