@@ -107,6 +107,28 @@ namespace Wallpaper.Tests
         }
 
         [Fact]
+        public void TheSdkReportsANewOrderAsWaitingForPayment()
+        {
+            Sdk360PayHelper.Init(Env);
+            var waiting = new System.Threading.ManualResetEventSlim();
+            uint ticket = 0;
+            Sdk360PayStatusChangedHandler handler = e =>
+            {
+                if (e.PayStatus == Sdk360PayStatus.WaitPay && e.OrderContext.OrderResponse.Ticket == ticket) waiting.Set();
+            };
+            Sdk360PayHelper.PayStatusChanged += handler;
+            try
+            {
+                ticket = Sdk360PayHelper.CreateQrcodeOrder(Order()).Ticket;
+                Assert.True(waiting.Wait(5000));
+            }
+            finally
+            {
+                Sdk360PayHelper.PayStatusChanged -= handler;
+            }
+        }
+
+        [Fact]
         public void UninitForgetsOrders()
         {
             Sdk360PayHelper.Init(Env);
