@@ -34,7 +34,7 @@ namespace Wallpaper.DataSource.Helper
         /// </summary>
         protected virtual string IndexFileName => "DataBase.json";
 
-        public OssDataIndexModel OssDS { get; set; } = EmptyIndex();
+        public OssDataIndexModel OssDS { get; set; } = Complete(new OssDataIndexModel());
         public LocalDataIndexModel LocalDS { get; set; } = new LocalDataIndexModel { WallpaperModels = new List<WallpaperDescriptionJsonModel>() };
         public int NewPaperCount { get; set; }
         public List<WallpaperClockModel> WallpaperClockModels { get; set; } = new List<WallpaperClockModel>();
@@ -58,13 +58,8 @@ namespace Wallpaper.DataSource.Helper
             {
                 WallpaperCacheHelper.Init().Wait();
                 var known = JsonFileHelper.Read<OssDataIndexModel>(WallpaperCacheHelper.DatabasePath);
-                Sync(IndexFileName, "DataBase_Version.txt", WallpaperCacheHelper.DatabasePath, WallpaperCacheHelper.DatabaseVersionPath);
-                var index = JsonFileHelper.Read<OssDataIndexModel>(WallpaperCacheHelper.DatabasePath) ?? EmptyIndex();
-                index.WallpaperModels = index.WallpaperModels ?? new List<WallpaperDescriptionJsonModel>();
-                index.Categorys_0 = index.Categorys_0 ?? new List<string>();
-                index.Categorys_1 = index.Categorys_1 ?? new List<string>();
-                index.Categorys_2 = index.Categorys_2 ?? new List<string>();
-                index.Tags = index.Tags ?? new List<string>();
+                var index = Complete((Sync(IndexFileName, "DataBase_Version.txt", WallpaperCacheHelper.DatabasePath, WallpaperCacheHelper.DatabaseVersionPath)
+                    ? JsonFileHelper.Read<OssDataIndexModel>(WallpaperCacheHelper.DatabasePath) : known) ?? new OssDataIndexModel());
                 NewPaperCount = known?.WallpaperModels == null ? 0 : index.WallpaperModels.Count(w => known.WallpaperModels.All(k => k.GUID != w.GUID));
                 OssDS = index;
 
@@ -105,7 +100,7 @@ namespace Wallpaper.DataSource.Helper
         public void SetLocalWallpaper(string filePath, string fileGuid, ResolutionType resolutionType)
         {
             var type = LocalDS.WallpaperModels.FirstOrDefault(v => v.GUID == fileGuid)?.Type ?? 0;
-            var folder = type == 1 ? WallpaperCacheHelper.LocalPath_1 : type == 2 ? WallpaperCacheHelper.LocalPath_2 : WallpaperCacheHelper.LocalPath_0;
+            var folder = ByType(type, WallpaperCacheHelper.LocalPath_0, WallpaperCacheHelper.LocalPath_1, WallpaperCacheHelper.LocalPath_2);
             File.Copy(filePath, Path.Combine(folder, FileName(fileGuid, resolutionType, Path.GetExtension(filePath))), true);
         }
 
@@ -148,7 +143,7 @@ namespace Wallpaper.DataSource.Helper
                 if (entry == null) return null;
                 var extension = resolutionType == ResolutionType.Resolution_Visual || resolutionType == ResolutionType.Resolution_Description ? ".jpg" : entry.Extension;
                 var name = FileName(fileGuid, resolutionType, extension);
-                var folder = entry.Type == 1 ? WallpaperCacheHelper.CachePath_1 : entry.Type == 2 ? WallpaperCacheHelper.CachePath_2 : WallpaperCacheHelper.CachePath_0;
+                var folder = ByType(entry.Type, WallpaperCacheHelper.CachePath_0, WallpaperCacheHelper.CachePath_1, WallpaperCacheHelper.CachePath_2);
                 var path = Path.Combine(folder, name);
                 if (File.Exists(path) || Fetch("wallpaper/" + name, path, progressAction))
                 {
@@ -210,16 +205,25 @@ namespace Wallpaper.DataSource.Helper
             }
         }
 
-        static OssDataIndexModel EmptyIndex()
+        /// <summary>
+        /// Gives the index's missing lists empty ones: callers enumerate them.
+        /// </summary>
+        static OssDataIndexModel Complete(OssDataIndexModel index)
         {
-            return new OssDataIndexModel
-            {
-                WallpaperModels = new List<WallpaperDescriptionJsonModel>(),
-                Categorys_0 = new List<string>(),
-                Categorys_1 = new List<string>(),
-                Categorys_2 = new List<string>(),
-                Tags = new List<string>()
-            };
+            index.WallpaperModels = index.WallpaperModels ?? new List<WallpaperDescriptionJsonModel>();
+            index.Categorys_0 = index.Categorys_0 ?? new List<string>();
+            index.Categorys_1 = index.Categorys_1 ?? new List<string>();
+            index.Categorys_2 = index.Categorys_2 ?? new List<string>();
+            index.Tags = index.Tags ?? new List<string>();
+            return index;
+        }
+
+        /// <summary>
+        /// The folder for a wallpaper type: 0 static, 1 dynamic, 2 web.
+        /// </summary>
+        static string ByType(int type, string staticFolder, string dynamicFolder, string webFolder)
+        {
+            return type == 1 ? dynamicFolder : type == 2 ? webFolder : staticFolder;
         }
 
         static string FileName(string guid, ResolutionType resolutionType, string extension)
@@ -235,17 +239,17 @@ namespace Wallpaper.DataSource.Helper
         }
 
         /// <summary>
-        /// Fetches the file again when the storage's version differs from the one kept beside it.
+        /// Fetches the file again when the storage's version differs from the one kept beside it; true
+        /// when it was fetched.
         /// </summary>
-        void Sync(string key, string versionKey, string localPath, string localVersionPath)
+        bool Sync(string key, string versionKey, string localPath, string localVersionPath)
         {
             var version = ReadText(versionKey)?.Trim();
-            if (version == null) return;
-            if (File.Exists(localPath) && File.Exists(localVersionPath) && File.ReadAllText(localVersionPath).Trim() == version) return;
-            if (Fetch(key, localPath, null))
-            {
-                File.WriteAllText(localVersionPath, version);
-            }
+            if (version == null) return false;
+            if (File.Exists(localPath) && File.Exists(localVersionPath) && File.ReadAllText(localVersionPath).Trim() == version) return false;
+            if (!Fetch(key, localPath, null)) return false;
+            File.WriteAllText(localVersionPath, version);
+            return true;
         }
 
         string ReadText(string key)
