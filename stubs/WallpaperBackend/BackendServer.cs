@@ -210,10 +210,10 @@ namespace WallpaperBackend
         {
             var found = Table(table).Where(r =>
                 ((bool?)request["includeDel"] == true || (int?)r["is_deleted"] != 1)
-                && (request["type"] == null || request["type"].Type == JTokenType.Null || Same(r["type"], request["type"]))
-                && (request["categoryId"] == null || request["categoryId"].Type == JTokenType.Null || Same(r["category_id"], request["categoryId"]))
-                && (request["authorId"] == null || request["authorId"].Type == JTokenType.Null || Same(r["author_id"], request["authorId"]))
-                && (request["guid"] == null || request["guid"].Type == JTokenType.Null || Same(r["guid"], request["guid"]))
+                && (Absent(request["type"]) || Same(r["type"], request["type"]))
+                && (Absent(request["categoryId"]) || Same(r["category_id"], request["categoryId"]))
+                && (Absent(request["authorId"]) || Same(r["author_id"], request["authorId"]))
+                && (Absent(request["guid"]) || Same(r["guid"], request["guid"]))
                 && (string.IsNullOrEmpty((string)request["searchText"]) || ((string)r["name"] ?? "").Contains((string)request["searchText"])
                     || (r["tags"] as JArray)?.Any(t => (string)t == (string)request["searchText"]) == true));
             var orderBy = (string)request["orderBy"] ?? "";
@@ -246,6 +246,8 @@ namespace WallpaperBackend
         {
             File.WriteAllText(_storePath, _store.ToString());
         }
+
+        static bool Absent(JToken value) => value == null || value.Type == JTokenType.Null;
 
         static bool Same(JToken a, JToken b) => a != null && b != null && a.Type != JTokenType.Null && a.ToString() == b.ToString();
 
