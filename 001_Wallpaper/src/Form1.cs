@@ -63,6 +63,7 @@ namespace Wallpaper
             IntPtr desktop = g.GetHdc();
             int LogicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
             int PhysicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
+            g.ReleaseHdc(desktop);
             // Physical over logical height; e.g. 1620 physical lines against 1080 logical gives
             // 1.5 at 150% scaling.
             return (float)PhysicalScreenHeight / (float)LogicalScreenHeight;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Torlavex.Models.App;
 using Wallpaper.Config;
 using Wallpaper.DataSource.Helper;
@@ -96,6 +97,31 @@ namespace Wallpaper.Tests
             {
                 AppConfigManager.OssUrl = url;
             }
+        }
+
+        [Fact]
+        public void AnOverseasBuildLoadsTheOverseasCatalogueOfTheStorageReplacement()
+        {
+            var url = AppConfigManager.AbroadOssUrl;
+            try
+            {
+                AppConfigManager.IsAbroad = true;
+                AppConfigManager.AbroadOssUrl = new Uri(Path.Combine(Repository(), "stubs", "DataStorage") + "/").AbsoluteUri;
+                Tencent_Oss_DataSourceHelper.Instance.Init().Wait();
+                var source = Assert.IsType<AbroadOssDataSource>(Tencent_Oss_DataSourceHelper.Instance.dataSource);
+                Assert.Equal(new[] { "Morning Light", "Starry Night" }, source.OssDS.WallpaperModels.Select(w => w.Name));
+            }
+            finally
+            {
+                AppConfigManager.IsAbroad = false;
+                AppConfigManager.AbroadOssUrl = url;
+                Tencent_Oss_DataSourceHelper.Instance.Init().Wait();
+            }
+        }
+
+        static string Repository([CallerFilePath] string file = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -62,6 +63,20 @@ namespace Wallpaper.Tests
             {
                 typeof(Form1).GetMethod("Form1_FormClosing", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(form, new object[] { form, new FormClosingEventArgs(CloseReason.UserClosing, false) });
+            }
+        }
+
+        [Fact]
+        public void TheProgramKeepsRunningWhileItsGraphicsAreFinalized()
+        {
+            // A small nursery makes the collector, and so the finalizers, run within the first second.
+            var start = new ProcessStartInfo("mono", "\"" + typeof(Form1).Assembly.Location + "\"") { UseShellExecute = false };
+            start.EnvironmentVariables["MONO_GC_PARAMS"] = "nursery-size=64k";
+            using (var program = Process.Start(start))
+            {
+                var exited = program.WaitForExit(3000);
+                if (!exited) program.Kill();
+                Assert.False(exited, "SheepWallpaper ended with code " + (exited ? program.ExitCode : 0));
             }
         }
     }
