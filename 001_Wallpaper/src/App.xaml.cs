@@ -18,6 +18,7 @@ using System.ServiceProcess;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Threading;
 using TorlaVex.Account;
 using TorlaVex.Analysis;
@@ -26,12 +27,18 @@ using TorlaVex.Common.Enums;
 using TorlaVex.Common.Utility;
 using TorlaVex.Payment;
 using SingleInstanceApp;
+using Wallpaper.ABTest;
 using Wallpaper.ABTest.Group;
 using Wallpaper.Helpers;
 using Wallpaper.InstallerDataReport;
+using Wallpaper.Models;
+using Wallpaper.Properties;
 
 namespace Wallpaper
 {
+    /// <summary>
+    /// App.xaml 的交互逻辑
+    /// </summary>
     public partial class App : Application, ISingleInstance
     {
         private const string AppName = "Torlavex.Wallpaper";
@@ -62,12 +69,16 @@ namespace Wallpaper
             InitializeComponent();
             // Implicit styles keyed by Window do not reach subclasses such as MainWindow, so the
             // theme's Window style is made the default Style for every Window.
+            // Implicit styles match only the exact type. This makes the Window style from App.xaml
+            // the default for every Window subclass as well.
             FrameworkElement.StyleProperty.OverrideMetadata(typeof(Window), new FrameworkPropertyMetadata
             {
                 DefaultValue = FindResource(typeof(Window))
             });
             // Must stay first so a second instance asks for shutdown with code 100 before it
             // reports anything.
+            // This runs before the other steps so that a second copy requests shutdown with code
+            // 100.
             VoidSameProgress();
             Exit += App_Exit;
             // Runs before Report_Start, so both group keys are already in the analytics user info
@@ -78,7 +89,7 @@ namespace Wallpaper
             bool isFirstRun = InstallHelper.IsFirstRun();
             SemDataGet(isFirstRun);
             RegisterException();
-            Login();
+            Login();//登录，在最后，可能提示框
             ChangeTheScale();
         }
 
@@ -281,15 +292,17 @@ namespace Wallpaper
             return suffix ?? value.ToString();
         }
 
-        private void ChangeTheScale()
+        internal void ChangeTheScale()
         {
             foreach (ResourceDictionary dictionary in Current.Resources.MergedDictionaries)
             {
-                // Finds the zoom dictionary by its exact relative source string and swaps its
-                // Source in place, which reloads the resources at the new scale; only the first
-                // match is changed.
-                if (dictionary.Source?.OriginalString == "ScaleMultiplierResource/InterfaceZoomRatio.xaml")
+                // Finds the zoom dictionary, as App.xaml names it or as an earlier swap named it,
+                // and swaps its Source in place, which reloads the resources at the new scale; only
+                // the first match is changed.
+                if (dictionary.Source?.OriginalString.TrimStart('/').StartsWith("ScaleMultiplierResource/InterfaceZoomRatio") == true)
                 {
+                    // A Zoomtype that is null or not recognised falls back to the full-size
+                    // dictionary.
                     // The three known Zoomtype values select the base, 09 and 07 dictionaries; any
                     // other value, empty included, falls back to the base file.
                     switch (ConfigHelper.Instance.Zoomtype)
@@ -376,11 +389,18 @@ namespace Wallpaper
             }
         }
 
+        /// <summary>
+        /// 支付费用A/B Test
+        /// </summary>
         private void ABTestSetting()
         {
+            // A user counts as new only when the install date is today's date, so a second-day
+            // launch counts as existing.
             // Initialize must come before the group lookups; IsNewUser is passed so the group call
             // can tell new users from existing ones.
             ABTest.ABTest.Initialize(App.platform);
+            // The assigned group is attached to analytics user info so that reports can be split
+            // by group.
             PriceTestGroup priceGroup = ABTest.ABTest.NewUserGetRoleGroup<PriceTestGroup>("PriceTestGroup", InstallHelper.IsNewUser);
             AlgorithmTestGroup algorithmGroup = ABTest.ABTest.NewUserGetRoleGroup<AlgorithmTestGroup>("AlgorithmTestGroup", InstallHelper.IsNewUser);
             TestGroup = priceGroup;
@@ -397,10 +417,15 @@ namespace Wallpaper
             PaymentManager.Initialize("YOUR_PAYMENT_APP_ID", "YOUR_PRODUCT_ID", "YOUR_APP_SECRET", "YOUR_MERCHANT_ID", "YOUR_PARTNER_ID", "YOUR_PRIVATE_KEY", ResourceAssembly.GetName().Version.ToString());
             // The handler is attached before LoginByAuto, so a sign-in that ends during that call
             // is still reported.
+            // The handler is attached before LoginByAuto, so an automatic login also reports
+            // success.
             AccountManager.Instance.LoginStatusChanged += Instance_LoginStatusChanged;
+            //本地保存有登录标记并且存在有效登录身份认证信息，那么做登录处理
             AccountManager.Instance.LoginByAuto();
             // Resets the coupon flag once 12 or more hours have passed since the last collection,
             // e.g. collected at 08:00 and checked at 20:00 gives 12 hours.
+            // The coupon flag is cleared once 12 hours have passed since collection. For example,
+            // a coupon collected at 09:00 is reset at any launch from 21:00 onward.
             if ((DateTime.Now - ConfigHelper.Instance.CouponCollectionTime).TotalHours >= 12d)
             {
                 ConfigHelper.Instance.IsGetCoupon = false;
@@ -409,16 +434,23 @@ namespace Wallpaper
 
         private void Instance_LoginStatusChanged(object sender, LoginStatusArgs e)
         {
+            // The main window's header follows the sign-in state.
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(new MessageModel.LoginMessage { Ret = AccountManager.Instance.IsLogin });
             if (e.LoginStatus == LoginStatus.LoginSuccess)
             {
                 AnalysisReportHelper.Report_LoginSuccess(AccountManager.Instance.CurrentAccount.UserName, AccountManager.Instance.CurrentAccount.NickName);
             }
         }
 
+        /// <summary>
+        /// Exit code 100 comes only from the duplicate-copy paths. Skipping cleanup there leaves
+        /// the running copy's desktop wallpaper in place, and no exit is reported.
+        /// </summary>
         private void App_Exit(object sender, ExitEventArgs e)
         {
             // Code 100 comes from the duplicate-instance and signal shutdowns, which leave the
             // exit report and the desktop wallpaper alone.
+            // 线程退出导致的正常关闭是因为检测到了同一个应用还在执行时，提醒其他用户，不记录退出统计
             if (e.ApplicationExitCode != 100)
             {
                 AnalysisReportHelper.Report_Exit();
@@ -430,6 +462,8 @@ namespace Wallpaper
         {
             // On a second launch the single-instance library cleans up and the app asks to shut
             // down with code 100.
+            // AppName is the key for single-instance detection, and changing it would let two
+            // copies run together.
             if (!SingleInstance<App>.InitializeAsFirstInstance(AppName))
             {
                 SingleInstance<App>.Cleanup();
@@ -439,6 +473,10 @@ namespace Wallpaper
 
         #region 异常处理
 
+        /// <summary>
+        /// Both dispatcher handlers set Handled, so UI-thread exceptions are reported and the app
+        /// keeps running. Non-UI exceptions end the process.
+        /// </summary>
         private void RegisterException()
         {
             // Hooks every unhandled-exception path: UI dispatcher, application, unobserved tasks
@@ -449,10 +487,13 @@ namespace Wallpaper
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
         }
 
+        #region 注册全局异常捕获
         private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
             // Marking the exception observed keeps it from escalating; it is only reported.
-            e.SetObserved();
+            // Marking the exception as observed keeps an unobserved task fault from escalating to
+            // the process.
+            e.SetObserved();//将任务标记为监视过的。
             string message = e.Exception.Message;
             if (e.Exception.InnerException != null)
             {
@@ -489,6 +530,10 @@ namespace Wallpaper
             AnalysisReportHelper.Report_Exception(e.Exception);
         }
 
+        /// <summary>
+        /// Whatever happens in the try or catch, the finally block ends the process with exit code
+        /// 0.
+        /// </summary>
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             try
@@ -511,6 +556,8 @@ namespace Wallpaper
                 }
                 // If the thrown object is not an Exception the cast fails, and the catch reports
                 // that failure instead.
+                // When ExceptionObject is not an Exception, this cast throws, and the catch
+                // reports that cast error instead.
                 AnalysisReportHelper.Report_Exception((Exception)e.ExceptionObject);
             }
             catch (Exception ex)
@@ -525,9 +572,13 @@ namespace Wallpaper
         }
 
         #endregion
+        #endregion
 
         /// <summary>
         /// Returns true with no action for null args.
+        /// This runs in the first copy with the arguments of a newly launched copy, where args[0]
+        /// is that copy's executable path. The same executable brings the main window forward, and
+        /// a different executable makes this copy shut down.
         /// </summary>
         public bool SignalExternalCommandLineArgs(IList<string> args)
         {
@@ -549,6 +600,9 @@ namespace Wallpaper
 
                 // For any other arguments, shutdown with code 100 is queued after one second and
                 // marshalled back to the UI thread.
+                // Task.Run lets this call return to the caller at once. After one second this
+                // copy shuts down with code 100, so exit reporting and wallpaper cleanup are
+                // skipped.
                 Task.Run(() =>
                 {
                     Task.Delay(1000).Wait();
@@ -559,6 +613,10 @@ namespace Wallpaper
             return true;
         }
 
+        /// <summary>
+        /// Only the first argument is checked, trimmed and compared case-sensitively with
+        /// "startup".
+        /// </summary>
         private void Application_Startup(object sender, StartupEventArgs e)
         {
             // The first argument must be exactly "startup" after trimming, case included, to mark

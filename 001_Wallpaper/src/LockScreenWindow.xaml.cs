@@ -1,4 +1,3 @@
-using HandyControl.Data;
 using PropertyChanged;
 using System;
 using System.ComponentModel;

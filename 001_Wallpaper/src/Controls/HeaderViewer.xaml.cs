@@ -6,7 +6,6 @@ using TorlaVex.Account;
 using TorlaVex.Common.Args;
 using TorlaVex.Common.Enums;
 using Wallpaper.Helpers;
-using WPFControl.Extensions;
 
 namespace Wallpaper.Controls
 {

@@ -516,6 +516,42 @@ namespace Wallpaper.Models
 
         }
 
+        /// <summary>
+        /// 从远程源按关键词搜索壁纸列表（名称或标签包含关键词）
+        /// </summary>
+        public static Task<Wallpaper[]> GetPreviewWallpaperFromInternet(string keyword, int limitStart, int limitEnd)
+        {
+            return Task.Run(() =>
+            {
+                keyword = keyword ?? string.Empty;
+                var wallpapers = DataSourceHelper.OssDS.WallpaperModels
+                    .Where(v => (v.Name ?? string.Empty).Contains(keyword)
+                        || (v.Tags ?? new string[0]).Concat(v.WallpaperTags ?? new string[0]).Any(t => t != null && t.Contains(keyword)))//按名称或标签过滤
+                    .OrderByDescending(v => v.Hot)//按热度排序
+                    .Skip(limitStart)//去掉前几个
+                    .Take(limitEnd - limitStart);//取余下的几个
+
+                List<Wallpaper> wallpaperList = new List<Wallpaper>();
+                foreach (var item in wallpapers)
+                {
+                    Wallpaper wallpaper = new Wallpaper()
+                    {
+
+                        Title = item.Name,
+                        Type = (WallpaperType)item.Type,
+                        Category = item.Category,
+                        GUID = item.GUID,
+                        MD5 = item.MD5,
+                        Extension = item.Extension
+
+                    };
+                    wallpaperList.Add(wallpaper);
+                }
+
+                return wallpaperList.ToArray();
+            });
+        }
+
         public static Task<Wallpaper[]> GetPreviewWallpaperFromInternetByCreateTime(WallpaperType type, int limitStart, int limitEnd)
         {
             return Task.Run(() =>

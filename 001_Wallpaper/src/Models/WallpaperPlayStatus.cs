@@ -7,6 +7,9 @@ namespace Wallpaper.Models
     {
         Playing,
         AutoPause,
-        ManulPause
+        ManulPause,
+
+        // The name the widget uses for Playing.
+        Play = Playing
     }
 }

@@ -3,7 +3,7 @@ using HandyControl.Tools.Extension;
 using HandyControl.Controls;
 using System;
 using Wallpaper.Helpers;
-using Wallpaper.Infrastructure.Models;
+using Wallpaper.Infrastructure.Model;
 using Wallpaper.Views;
 using Wallpaper.Views.Dialog;
 using TorlaVex.WPFControl.Controls;

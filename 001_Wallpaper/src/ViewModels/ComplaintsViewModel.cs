@@ -64,6 +64,10 @@ namespace Wallpaper.ViewModels
             }
         }
         /// <summary>
+        /// The selected photo's number as shown, from 1; 0 when none is selected.
+        /// </summary>
+        public int SelectedPhotoIndexPlusOne => SelectedPhotoIndex + 1;
+        /// <summary>
         /// -1 means no selection, as with WPF selector indexes.
         /// </summary>
         public int selectedPhotoIndex = -1;

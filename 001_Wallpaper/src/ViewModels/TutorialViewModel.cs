@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using HandyControl.Controls;
 using Wallpaper.Views.Dialog;
-using Wallpaper.Views.PendantTipsWindows;
 using Wallpaper.ViewModel;
 using HandyControl.Tools.Extension;
 

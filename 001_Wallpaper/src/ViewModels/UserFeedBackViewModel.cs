@@ -7,7 +7,6 @@
  */
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using HandyControl.Data;
 using HandyControl.Interactivity;
 using System;
 using System.Windows;
@@ -15,10 +14,17 @@ using Wallpaper.Helpers;
 
 namespace Wallpaper.ViewModels
 {
+    /// <summary>
+    /// Collects a rating, a description and a contact, and reports them. Submitting requires a
+    /// contact.
+    /// </summary>
     public  class UserFeedBackViewModel : ViewModelBase
     {
         string contactNo;
 
+        /// <summary>
+        /// 联系方式（手机号或邮箱）
+        /// </summary>
         public string ContactNo
         {
             get => contactNo;
@@ -28,8 +34,11 @@ namespace Wallpaper.ViewModels
                 {
                     return;
                 }
+                // The comparison is ordinal, so a change in case alone counts as a change.
                 // Set stores the value and raises the change; RaiseCanExecuteChanged then makes
                 // the submit button re-query its enabled state, which depends on ContactNo.
+                // CanExecute depends on ContactNo, so the command has to be queried again after
+                // every change.
                 Set(() => ContactNo, ref contactNo, value);
                 SubmmitCommand.RaiseCanExecuteChanged();
 
@@ -39,6 +48,9 @@ namespace Wallpaper.ViewModels
 
         string feedBack;
 
+        /// <summary>
+        /// 请描述您遇到的问题
+        /// </summary>
         public string FeedBack
         {
             get => feedBack;
@@ -55,6 +67,7 @@ namespace Wallpaper.ViewModels
 
         /// <summary>
         /// Defaults to true, so a rating is already selected before the user touches the choices.
+        /// Best is selected by default.
         /// </summary>
         bool isBestEvluation = true;
 
@@ -108,6 +121,9 @@ namespace Wallpaper.ViewModels
 
         bool isReport;
 
+        /// <summary>
+        /// 已经提交反馈上报
+        /// </summary>
         public bool IsReport
         {
             get => isReport;
@@ -127,6 +143,9 @@ namespace Wallpaper.ViewModels
 
         RelayCommand submmitCommand;
 
+        /// <summary>
+        /// 提交
+        /// </summary>
         public RelayCommand SubmmitCommand
         {
             get => submmitCommand;
@@ -145,6 +164,9 @@ namespace Wallpaper.ViewModels
 
         string selectedContactType;
 
+        /// <summary>
+        /// 选择一个其中的选项
+        /// </summary>
         public string SelectedContactType
         {
             get => selectedContactType;
@@ -164,9 +186,9 @@ namespace Wallpaper.ViewModels
 
             // The second delegate keeps the command disabled while ContactNo is null or empty, so
             // feedback can't be submitted through it without a contact number.
-            SubmmitCommand = new RelayCommand(
-                SummitCommandHandle,
-                () => !string.IsNullOrEmpty(ContactNo));
+            // The command starts disabled because ContactNo is null. Any non-empty text enables
+            // it, including whitespace. The false leaves keepTargetAlive off.
+            SubmmitCommand = new RelayCommand(SummitCommandHandle, () => !String.IsNullOrEmpty(ContactNo), false);
         }
 
 
@@ -179,6 +201,8 @@ namespace Wallpaper.ViewModels
         {
             // Flags are checked in the order Best, Good, Worst: if Best and Good are both true,
             // "Best" is sent, and with none set the value also falls back to "Best".
+            // Priority is Best, then Good, then Worst. If Good and Worst are both true, "Good" is
+            // sent. If none is set, it falls back to "Best".
             var evluation = "";
             if (IsBestEvluation)
             {
@@ -203,6 +227,8 @@ namespace Wallpaper.ViewModels
 
             // With a null target, the routed Close command starts at the element that has keyboard
             // focus and bubbles up to whichever container handles it.
+            // The command runs with no target, so WPF routes it from the element that has keyboard
+            // focus.
             HandyControl.Interactivity.ControlCommands.Close?.Execute(null, null);
         }
     }

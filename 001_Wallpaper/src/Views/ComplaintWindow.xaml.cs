@@ -15,12 +15,17 @@ using Wallpaper.ViewModel;
 
 namespace Wallpaper.Views
 {
+    /// <summary>
+    /// ComplaintWindow.xaml 的交互逻辑
+    /// </summary>
     public partial class ComplaintWindow : Window
     {
         /// <summary>
         /// Resolved from application resources when the window is created; it is null if the
         /// Locator resource is not a ViewModelLocator, and every handler that uses the view model
         /// reads through it.
+        /// The locator comes from the application resources, so the complaint view model is shared
+        /// beyond this window. The handlers below assume the cast succeeded.
         /// </summary>
         private ViewModelLocator wml = (Application.Current.Resources["Locator"]) as ViewModelLocator;
 
@@ -28,6 +33,8 @@ namespace Wallpaper.Views
         {
             this.InitializeComponent();
             this.Closed += this.ComplaintWindow_Closed;
+            // The view model reads and marks the form's fields through this window.
+            wml.complaintsViewModel.ComplaintLoadedCommand.Execute(this);
 
             // Three platform values get the alternative logo and every other platform gets the
             // default one; both images load from pack URIs inside the Wallpaper assembly.
@@ -43,6 +50,10 @@ namespace Wallpaper.Views
             }
         }
 
+        /// <summary>
+        /// Reset the shared view model on close so the next window opens on the complaint form
+        /// rather than the feedback view, with no photos left over.
+        /// </summary>
         private void ComplaintWindow_Closed(object sender, EventArgs e)
         {
             // The view model is reached through the locator rather than created by this window, so
@@ -115,6 +126,8 @@ namespace Wallpaper.Views
 
         /// <summary>
         /// 手机号文本框失去焦点事件
+        /// Fewer than 11 characters after trimming turns the border red. For example, 10 digits is
+        /// marked and 11 is not. This handler only ever sets the border red.
         /// </summary>
         private void MobilePhoneText_LostFocus(object sender, RoutedEventArgs e)
         {

@@ -30,7 +30,6 @@ namespace Wallpaper.Views
         
         public bool IsPopup;//是否是弹窗
         public bool IsDormancy;//是否休眠
-        private delegate bool EnumWindowsProc(IntPtr hWnd, IntPtr lparam);//枚举回调
         /// <summary>
         /// Static so the static enumeration callback and property can reach each instance's menu
         /// text. Every instance adds its handler in the constructor.
@@ -39,12 +38,6 @@ namespace Wallpaper.Views
         public PendantTipsWindows PendantTips;//教程
         private const int GWL_EXSTYLE = -20;//窗口类型
         private const int WS_EX_TOOLWINDOW = 0x00000080;//菜单样式
-        private const int SW_HIDE = 0;
-        private const int SW_SHOWNORMAL = 1;
-        /// <summary>
-        /// A toggle request that FindSysListView32 reads and then clears.
-        /// </summary>
-        private static bool ToggleVisibleWhenFindHandle;
         /// <summary>
         /// False only while dormant; any left or right press sets it back to true.
         /// </summary>
@@ -59,18 +52,6 @@ namespace Wallpaper.Views
         private static extern int GetWindowLong(IntPtr hwnd, int index);
         [DllImport("user32.dll")]
         private static extern int SetWindowLong(IntPtr hwnd, int index, int newStyle);
-        [DllImport("user32.dll")]
-        private static extern bool EnumChildWindows(IntPtr hwndParent, EnumWindowsProc lpEnumFunc, IntPtr lParam);
-        [DllImport("user32.dll")]
-        private static extern IntPtr GetDesktopWindow();//获取当前桌面
-        [DllImport("user32.dll")]
-        private static extern bool ShowWindow(IntPtr hWnd, int cmdShow);
-        [DllImport("user32.dll")]
-        private static extern bool IsWindowVisible(IntPtr hWnd);
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        private static extern int GetClassName(IntPtr hWnd, System.Text.StringBuilder lpClassName, int nMaxCount);//枚举类名
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        private static extern int GetWindowText(IntPtr hWnd, System.Text.StringBuilder lpString, int nMaxCount);//枚举窗口文本
 
 
         public DragDropButtonsWindow()
@@ -434,34 +415,6 @@ namespace Wallpaper.Views
         }
 
         /// <summary>
-        /// 枚举窗口 
-        /// </summary>
-        /// <param name="hWnd"></param>
-        /// <param name="lparam"></param>
-        /// <returns></returns>
-        private static bool FindSysListView32(IntPtr hWnd, IntPtr lparam)
-        {
-            var sb = new System.Text.StringBuilder(1024);
-            // Both the class name SysListView32 and the window text FolderView must match. The
-            // same builder is reused, so the second call overwrites the class name. Returning true
-            // continues through every child window.
-            if (GetClassName(hWnd, sb, sb.Capacity) != 0 && sb.ToString() == "SysListView32" && GetWindowText(hWnd, sb, sb.Capacity) != 0 && sb.ToString() == "FolderView")
-            {                
-                bool visible = IsWindowVisible(hWnd);
-                if (ToggleVisibleWhenFindHandle)
-                {                   
-                    // The toggle happens only once: the flag is cleared on the first match, and
-                    // visible is flipped to the new state instead of being queried again.
-                    ShowWindow(hWnd, visible ? SW_HIDE : SW_SHOWNORMAL);
-                    ToggleVisibleWhenFindHandle = false;
-                    visible = !visible;
-                }
-                DesktopIconVisibleOnLoad = visible;
-            }
-            return true;
-        }
-
-        /// <summary>
         /// 开启锁屏
         /// </summary>
         /// <param name="sender"></param>
@@ -584,6 +537,7 @@ namespace Wallpaper.Views
         private void TextBlock_MouseLeftButtonDown_2(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-右键进入设置");
+            ViewModelLocator.Instance.MainWindowViewModel.SettingCommand.Execute(null);
         }
 
         /// <summary>
@@ -594,6 +548,7 @@ namespace Wallpaper.Views
         private void TextBlock_MouseLeftButtonDown_3(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-右键进入意见反馈");
+            ViewModelLocator.Instance.MainWindowViewModel.ShowFeedbackCommand.Execute(null);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Wallpaper.Views.Dialog
         public UpdateTip()
         {
             InitializeComponent();
+            Loaded += (s, e) => tbVersion.Text = "发现新版本 " + Version;
         }
 
         private void bt_OK(object sender, RoutedEventArgs e)

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Wallpaper.Views
+{
+    public partial class BeautifyLtemApplicationList : UserControl
+    {
+        public BeautifyLtemApplicationList()
+        {
+            InitializeComponent();
+        }
+    }
+}

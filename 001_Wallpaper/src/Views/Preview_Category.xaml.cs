@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+using Wallpaper.ViewModel;
+
+namespace Wallpaper.Views
+{
+    public partial class Preview_Category : UserControl
+    {
+        public Preview_Category()
+        {
+            InitializeComponent();
+        }
+
+        private void OnScrollChanged(object sender, ScrollChangedEventArgs e) => PreviewPaging.LoadMoreAtEnd(e, DataContext as PreviewBase);
+    }
+}
