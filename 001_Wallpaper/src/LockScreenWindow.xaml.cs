@@ -28,6 +28,7 @@ namespace Wallpaper
 
         public string WallPaper { get => wallPaper; set
             {
+                lastWallpaper = value;
                 if (wallPaper==value)
                 {
                     return;
@@ -45,7 +46,6 @@ namespace Wallpaper
                     else
                         this.Background = Brushes.Black;
                 }
-                lastWallpaper = value;
             }
         }
         private Wallpaper.Models.Wallpaper[] moreWallpapers;

@@ -44,7 +44,7 @@ namespace Wallpaper.Controls
         {
             // The provider is created on a background task after Loaded, so it is null if the
             // control never loaded.
-            sourceProvider.Dispose();
+            sourceProvider?.Dispose();
         }
 
         #region Element Names

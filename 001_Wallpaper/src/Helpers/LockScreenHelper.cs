@@ -42,14 +42,7 @@ namespace Wallpaper.Helpers
             s_timer.Start();
         }
 
-        static LockScreenWindow Window => s_window ?? (s_window = new LockScreenWindow
-        {
-            WindowStyle = WindowStyle.None,
-            ResizeMode = ResizeMode.NoResize,
-            WindowState = WindowState.Maximized,
-            Topmost = true,
-            ShowInTaskbar = false
-        });
+        static LockScreenWindow Window => s_window ?? (s_window = new LockScreenWindow());
 
         /// <summary>
         /// The lock screen's picture; a video wallpaper is shown by a still of it.

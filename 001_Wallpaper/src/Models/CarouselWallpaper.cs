@@ -308,7 +308,8 @@ namespace Wallpaper.Models
                 // unchanged.
                 if ((object)CurrentWallpaper == (object)wallpaper)
                 {
-                    if (CurrentIndex >= Wallpapers.Count - 1)
+                    // The next wallpaper has moved up to CurrentIndex; past the end it wraps.
+                    if (CurrentIndex >= Wallpapers.Count)
                     {
                         CurrentIndex = 0;
                         CurrentWallpaper = Wallpapers[CurrentIndex];
@@ -319,7 +320,6 @@ namespace Wallpaper.Models
                     }
                     else
                     {
-                        CurrentIndex++;
                         CurrentWallpaper = Wallpapers[CurrentIndex];
                         if (ConfigHelper.Instance.IsUseCarousel)
                             CurrentWallpaper.SetAsWallpaper();

@@ -193,6 +193,7 @@ namespace Wallpaper.ViewModel
             NavigateToWallpaperCommand = new RelayCommand(NavigateToWallpaper);
             NavigateToMyWallpaperCommand = new RelayCommand(NavigateToMyWallpaper);
             NavigateToDesktopBeautificationCommand = new RelayCommand(NavigateToDesktopBeautification);
+            NavigateToSearchCommand = new RelayCommand(NavigateToSearch);
             SettingCommand = new RelayCommand(ShowSetting);
             LoginCommand = new RelayCommand(Login);
             CustomerServiceCommand = new RelayCommand(CustomerService);

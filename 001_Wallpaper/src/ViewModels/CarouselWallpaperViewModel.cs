@@ -323,8 +323,9 @@ namespace Wallpaper.ViewModels
                 StartCarousel();
             }
             // Only logged-in members keep a subscription mode. Everyone else is forced back to
-            // customization below, and playback pauses if the restored queue is empty.
-            if (AccountManager.Instance.IsLogin == true && AccountManager.Instance.CurrentAccount.IsVip == true)
+            // customization below, and playback pauses if the restored queue is empty. A member's
+            // custom queue stays as restored.
+            if (AccountManager.Instance.IsLogin == true && AccountManager.Instance.CurrentAccount.IsVip == true && CarouselType != "Customization")
             {
 
                 ChangeCarouselType();
