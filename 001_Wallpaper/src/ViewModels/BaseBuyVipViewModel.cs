@@ -29,11 +29,15 @@ using Wallpaper.Services;
 
 namespace Wallpaper.ViewModels
 {
+    /// <summary>
+    /// Vip界面基类
+    /// </summary>
     public abstract class BaseBuyVipViewModel : ViewModelBase, IDisposable
     {
         /// <summary>
         /// Bindable text with change notification; it is not read or written anywhere else in this
         /// class.
+        /// 购买壁纸
         /// </summary>
         private string _purchaseWallpaper = "";
         public string PurchaseWallpaper
@@ -54,6 +58,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Starts with a fixed default label, which callers may overwrite before the purchase is
         /// reported.
+        /// 购买途径
         /// </summary>
         private string _purchaseSource = "直接购买";
         public string PurchaseSource
@@ -74,6 +79,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// True while GetPrivilege is running; GetPrivilege always resets it to false when it
         /// finishes, whichever source it used.
+        /// 指示是否正在加载Vip价格信息
         /// </summary>
         private bool _isLoadingPrivilegeItems;
         public bool IsLoadingPrivilegeItems
@@ -91,6 +97,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 指示是否加载价格失败
+        /// </summary>
         private bool _isLoadingPrivilegeItemsFailed;
         public bool IsLoadingPrivilegeItemsFailed
         {
@@ -110,6 +119,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Set only when loading fails, and never cleared on success, so bindings should check
         /// IsLoadingPrivilegeItemsFailed before showing it.
+        /// 加载价格失败原因
         /// </summary>
         private string _loadingPrivilegeItemsFailedReson;
         public string LoadingPrivilegeItemsFailedReson
@@ -130,6 +140,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Also notifies IsShowRefreshQRButton, because that property depends on this value but has
         /// no setter of its own.
+        /// 指示是否正在加载二维码
         /// </summary>
         private bool _isLoadingQRCode;
         public bool IsLoadingQRCode
@@ -143,11 +154,15 @@ namespace Wallpaper.ViewModels
                 if (_isLoadingQRCode == value)
                     return;
                 _isLoadingQRCode = value;
+                // IsShowRefreshQRButton is derived from this value, so it must be re-raised here.
                 RaisePropertyChanged("IsShowRefreshQRButton");
                 RaisePropertyChanged("IsLoadingQRCode");
             }
         }
 
+        /// <summary>
+        /// 指示是否加载二维码失败
+        /// </summary>
         private bool _isLoadingQRCodeFailed;
         public bool IsLoadingQRCodeFailed
         {
@@ -164,6 +179,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 加载二维码失败原因
+        /// </summary>
         private string _loadingQRCodeFailedReson;
         public string LoadingQRCodeFailedReson
         {
@@ -182,6 +200,9 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Read-only pass-through to the account manager; Login raises its change notification
         /// itself, since the manager's state can change without this class knowing.
+        /// 指示用户是否已经登录云壁纸账户
+        /// IsLogin is read from AccountManager and raises no change event of its own. Code that
+        /// changes the login state must raise both properties by hand, as Login does.
         /// </summary>
         public bool IsLogin
         {
@@ -191,6 +212,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// The trade that the background poll checks. Replacing it switches which trade is polled;
         /// setting it to null pauses the checks.
+        /// 指示支付状态信息模型
         /// </summary>
         private QRcodeModel _qrcodeModel;
         public QRcodeModel QRcodeModel
@@ -236,6 +258,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Setting the image also notifies IsShowRefreshQRButton, which turns true once the image
         /// is null and nothing is loading.
+        /// 支付二维码
         /// </summary>
         private ImageSource _qRCode;
         public ImageSource QRCode
@@ -251,6 +274,7 @@ namespace Wallpaper.ViewModels
                     return;
                 }
                 _qRCode = value;
+                // IsShowRefreshQRButton also depends on QRCode.
                 RaisePropertyChanged("IsShowRefreshQRButton");
                 RaisePropertyChanged(nameof(QRCode));
             }
@@ -264,8 +288,10 @@ namespace Wallpaper.ViewModels
 
         /// <summary>
         /// Default channel depends on the platform: Evritra on Store builds, WeChat everywhere else.
+        /// Evritra builds default to Evritra payment, all others to WeChat.
+        /// 选择的账户类型
         /// </summary>
-        AccountCategory _selectedAccountCategory = App.platform == DataServicesPlatform.Store ? AccountCategory.Evritra : AccountCategory.WeChat;
+        AccountCategory _selectedAccountCategory = App.platform == DataServicesPlatform.Store || App.platform == DataServicesPlatform.EVRITRA ? AccountCategory.Evritra : AccountCategory.WeChat;
         public AccountCategory SelectedAccountCategory
         {
             get
@@ -286,6 +312,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Equals on arrays compares references, so assigning a new array always raises a change,
         /// even if its contents are identical.
+        /// 可选的项目
         /// </summary>
         private PrivilegeItem[] _privilegeItems;
         public PrivilegeItem[] PrivilegeItems
@@ -303,6 +330,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 选择的项目
+        /// </summary>
         private PrivilegeItem _selectedPrivilegeItem;
         public PrivilegeItem SelectedPrivilegeItem
         {
@@ -319,6 +349,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 刷新二维码支付命令
+        /// </summary>
         private RelayCommand _RefreshQRCode;
         public RelayCommand RefreshQRCode
         {
@@ -335,6 +368,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 微信支付命令
+        /// </summary>
         private RelayCommand _WechatCommand;
         public RelayCommand WechatCommand
         {
@@ -353,6 +389,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 支付宝支付命令
+        /// </summary>
         private RelayCommand _AlipayCommand;
         public RelayCommand AlipayCommand
         {
@@ -371,6 +410,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 联想支付命令
+        /// </summary>
         private RelayCommand _EvritraCommand;
         public RelayCommand EvritraCommand
         {
@@ -389,6 +431,9 @@ namespace Wallpaper.ViewModels
             }
         }
 
+        /// <summary>
+        /// 登录命令
+        /// </summary>
         private RelayCommand _LoginCommand;
         public RelayCommand LoginCommand
         {
@@ -417,7 +462,13 @@ namespace Wallpaper.ViewModels
         private object _QRcodeModelUpdateLocker = new object();
 
 
+        /// <summary>
+        /// 购买成功后触发
+        /// </summary>
         protected abstract void Purchased();
+        /// <summary>
+        /// 通过腾讯Vip登录云壁纸后触发
+        /// </summary>
         protected abstract void LoginByVip();
         /// <summary>
         /// The poll starts as soon as the object is built, so every instance must be disposed, or
@@ -425,15 +476,22 @@ namespace Wallpaper.ViewModels
         /// </summary>
         public BaseBuyVipViewModel()
         {
+            // Polling starts as soon as the view model is built, so every instance must be
+            // disposed to stop it.
             WechatCommand = new RelayCommand(SetWeChatQRCode);
             AlipayCommand = new RelayCommand(SetAlipayQRCode);
             EvritraCommand = new RelayCommand(SetEvritraQRCode);
+            LoginCommand = new RelayCommand(Login);
+            RefreshQRCode = new RelayCommand(() => SetPayQRCode(SelectedAccountCategory, SelectedPrivilegeItem));
             StartCheckPayResult();
             AnalysisReportHelper.Report_VipPageLoad();
         }
 
         private void StartCheckPayResult()
         {
+            // Polls on a pool thread for as long as the view model lives. The token given to
+            // Task.Run only keeps the task from starting if it is already cancelled. The loop
+            // itself stops only when the check at its end sees the cancellation.
             Task.Run(() =>
             {
                 do
@@ -457,6 +515,8 @@ namespace Wallpaper.ViewModels
                                 // await, so the poll does not wait for the refresh or for
                                 // Purchased; while the trade stays Success, every later tick
                                 // schedules them again.
+                                // The account is refreshed before Purchased runs, so the subclass
+                                // sees the updated VIP state, and both steps run on the UI thread.
                                 Application.Current.Dispatcher.Invoke(async () =>
                                 {
                                     await AccountManager.Instance.RefreshCurrentAccount();
@@ -472,21 +532,32 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Static cache keyed by FunctionId and shared by all instances; entries are added and
         /// never removed.
+        /// Static, so the cache is shared by every purchase screen for the life of the process. It
+        /// is keyed by FunctionId, and the code here only adds entries.
         /// </summary>
         static Dictionary<string, PrivilegeItem> StoredPrivileges = new Dictionary<string, PrivilegeItem>();
 
+        /// <summary>
+        /// 设置微信的二维码
+        /// </summary>
         protected void SetWeChatQRCode()
         {
             SelectedAccountCategory = AccountCategory.WeChat;
             SetPayQRCode(AccountCategory.WeChat, SelectedPrivilegeItem);
         }
 
+        /// <summary>
+        /// 设置支付宝的二维码.
+        /// </summary>
         protected void SetAlipayQRCode()
         {
             SelectedAccountCategory = AccountCategory.Alipay;
             SetPayQRCode(AccountCategory.Alipay, SelectedPrivilegeItem);
         }
 
+        /// <summary>
+        /// 设置联想支付的二维码
+        /// </summary>
         protected void SetEvritraQRCode()
         {
             SelectedAccountCategory = AccountCategory.Evritra;
@@ -497,9 +568,14 @@ namespace Wallpaper.ViewModels
         /// Store builds reuse the cached model for privilege.Category when there is one, else
         /// request a new one and cache it. Other platforms request a new trade on every call, and a
         /// null result means the server refused it, reported as a toast.
+        /// 设置支付二维码
         /// </summary>
+        /// <param name="accountCategory">账户类型</param>
         protected async void SetPayQRCode(AccountCategory accountCategory, PrivilegeItem privilege)
         {
+            // CurrentAccount must be set, so this is reached only after login. Assigning
+            // QRcodeModel makes the polling loop start checking this order within about two
+            // seconds.
             IsLoadingQRCode = true;
 
             // In both branches, privilege and the current account must be non-null, because their
@@ -535,6 +611,8 @@ namespace Wallpaper.ViewModels
 
             // Runs after either branch, so QRCode always matches the current QRcodeModel; a null
             // model passes a null string to the helper.
+            // A null model gives a null QR code. With loading finished, that shows the refresh
+            // button to a logged-in user.
             QRCode = ImageSourceHelper.QRcodeStrToImageSource(QRcodeModel?.QRcode);
             IsLoadingQRCode = false;
         }
@@ -570,9 +648,12 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Cancelling ends the poll at its next check; clearing QRcodeModel makes any tick before
         /// that skip the status query.
+        /// 释放资源
         /// </summary>
         public virtual void Dispose()
         {
+            // The loop notices the cancellation after its current iteration. Clearing QRcodeModel
+            // makes any remaining iterations skip the status check.
             cancellationTokenSource.Cancel();
             QRcodeModel = null;
         }
@@ -581,13 +662,18 @@ namespace Wallpaper.ViewModels
         /// fromOss false takes tiers from the payment server through the static cache; true builds
         /// them from locally loaded price data. A null or empty result sets the failure flag and
         /// message and leaves PrivilegeItems unchanged.
+        /// 获得价格
         /// </summary>
+        /// <param name="fromOss">是否从Oss获取</param>
+        /// <returns></returns>
         public async Task GetPrivilege(bool fromOss, params string[] priceId)
         {
             IsLoadingPrivilegeItems = true;
 
             PrivilegeItem[] pricEntities;
 
+            // false reads from the payment server through the static cache; true reads the local
+            // price configuration.
             if (!fromOss)
             {
                 pricEntities = await GetPrivilegeFromTorlaVexServer(priceId);
@@ -597,11 +683,16 @@ namespace Wallpaper.ViewModels
                 pricEntities = GetPrivilegeFromOss(priceId);
             }
 
+            // A null or empty result counts as failure, and PrivilegeItems then keeps whatever it
+            // held before.
             if (pricEntities != null && pricEntities.Length > 0)
             {
                 IsLoadingPrivilegeItemsFailed = false;
                 // Sorted by Category in descending order; Reverse also flips the order of items
                 // with equal categories, because OrderBy is stable.
+                // Sorts descending by Category. Because OrderBy is stable and Reverse then flips
+                // ties, categories 1,3,2 become 3,2,1, and two items of equal category end up in
+                // reverse input order.
                 PrivilegeItems = pricEntities.OrderBy(x => x.Category).Reverse().ToArray();
             }
             else
@@ -616,16 +707,28 @@ namespace Wallpaper.ViewModels
         /// Does nothing when already logged in. After a manual WeChat login attempt it raises
         /// IsLogin and IsShowRefreshQRButton whatever the result, and calls LoginByVip only when
         /// the login succeeded and the account is already VIP.
+        /// 登录云壁纸账户
         /// </summary>
+        /// <returns></returns>
         public async void Login()
         {
             if (!AccountManager.Instance.IsLogin)
             {
                 AnalysisReportHelper.Report_FunctionUse("点击登录");
+                // Login always goes through WeChat, whatever payment category is selected. The QR
+                // code that follows uses the selected category.
                 var rest = await AccountManager.Instance.LoginByManual(AccountCategory.WeChat);
+                // Raised after the attempt whatever its result, since the login state may have
+                // changed.
                 RaisePropertyChanged(nameof(IsLogin));
                 RaisePropertyChanged(nameof(IsShowRefreshQRButton));
-                if (rest && AccountManager.Instance.CurrentAccount.IsVip)
+                // A user who is already VIP gets no QR code; the subclass handles that case in
+                // LoginByVip. A failed login does neither.
+                if (rest && AccountManager.Instance.CurrentAccount.IsVip == false)
+                {
+                    SetPayQRCode(SelectedAccountCategory, SelectedPrivilegeItem);
+                }
+                else if (rest && AccountManager.Instance.CurrentAccount.IsVip)
                 {
                     LoginByVip();
                 }
@@ -634,15 +737,18 @@ namespace Wallpaper.ViewModels
 
         #region private
         /// <summary>
+        /// 从服务器获取价格信息
         /// Fetches only the ids not yet cached, stores each fetched item, then adds the cached
         /// items for the remaining ids. Example: ids {a, b} with a cached gives notStoreKey {b}; b
         /// is fetched and added first, then a from the cache, so the result is ordered
         /// fetched-first.
         /// </summary>
+        /// <returns></returns>
         private async Task<PrivilegeItem[]> GetPrivilegeFromTorlaVexServer(params string[] functionId)
         {
             List<PrivilegeItem> ret = new List<PrivilegeItem>();
             // Except also drops duplicate ids, so an id passed twice is fetched at most once.
+            //获取缓存中不存在的记录
             string[] notStoreKey = functionId.Except(StoredPrivileges.Keys).ToArray();
             if (notStoreKey != null && notStoreKey.Length > 0)
             {
@@ -654,6 +760,9 @@ namespace Wallpaper.ViewModels
                     {
                         // The item is keyed by the FunctionId that comes back from the server, and
                         // that id need not be one of the requested ones.
+                        // Dictionary.Add throws if the same FunctionId is already present, for
+                        // example when the server returns one id twice.
+                        //存储到缓存中
                         StoredPrivileges.Add(item.FunctionId, item);
                         ret.Add(item);
                     }
@@ -662,6 +771,9 @@ namespace Wallpaper.ViewModels
 
             // Ids that were requested from the server are excluded here, even when it returned
             // nothing for them, so a failed fetch leaves those tiers out of the result.
+            // These are the ids that were cached before the request. The result lists fresh items
+            // first and cached ones after, and GetPrivilege re-sorts them anyway. An id the server
+            // did not return is simply missing from the result.
             foreach (var item in functionId.Except(notStoreKey).ToArray())
             {
                 if (StoredPrivileges.ContainsKey(item))
@@ -677,6 +789,8 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Builds tiers from locally loaded price data, keeping only the rows whose FunctionId was
         /// requested.
+        /// 从Oss获取价格
+        /// <returns></returns>
         /// </summary>
         private PrivilegeItem[] GetPrivilegeFromOss(params string[] functionId)
         {

@@ -25,6 +25,7 @@ using System.Threading.Tasks;
 using Wallpaper.ABTest.Group;
 using Wallpaper.Helpers;
 using Wallpaper.Models.JsonModels;
+using Wallpaper.Services;
 using Wallpaper.ViewModel;
 using Wallpaper.ViewModel;
 using Wallpaper.Views;
@@ -39,6 +40,8 @@ namespace Wallpaper.ViewModels
     /// Implements IDialogResultable&lt;int&gt; so the dialog host can read Result after CloseAction
     /// runs; Result is 1 after purchase, VIP login or logout, and 0 or the promotion popup's answer
     /// after a plain close.
+    /// Dialog for buying membership. Result 1 means the dialog closed after logout, purchase or VIP
+    /// login. Any other result comes from the promotion popup that a plain close opens first.
     /// </summary>
     public class BuyVip2ViewModel : BaseBuyVipViewModel, IDialogResultable<int>
     {
@@ -74,6 +77,7 @@ namespace Wallpaper.ViewModels
         private bool isexperimentalgroup4;
         /// <summary>
         /// 是否展示退出按钮
+        /// 展示注销
         /// </summary>
         bool isdisplaylogout;
         /// <summary>
@@ -105,6 +109,8 @@ namespace Wallpaper.ViewModels
         /// Wires the commands and subscribes to three singleton events; Dispose removes the same
         /// three handlers, so each new instance must be disposed or the singletons keep calling
         /// into it.
+        /// Every subscription made here is removed in Dispose. An instance that is never disposed
+        /// stays reachable from AccountManager and MainWindowViewModel.
         /// </summary>
         public BuyVip2ViewModel()
         {
@@ -125,6 +131,8 @@ namespace Wallpaper.ViewModels
             // The large-coupon event on the main view model grants the coupon through
             // CouponsPopup, the same path as the manual coupon button.
             ViewModelLocator.Instance.MainWindowViewModel.LargeAmountCoupon += CouponsPopup;
+            // Runs on construction, so the timed coupon popup can appear before Loaded.
+            GetBigCouponsThreeSeconds();
         }
 
         public ObservableCollection<PriceModel> PriceModels
@@ -145,6 +153,8 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Starts from the stored coupon flag, so a coupon taken in an earlier session shows the
         /// coupon area straight away.
+        /// Starts from the saved coupon flag, so a coupon collected in an earlier session still
+        /// shows as collected.
         /// </summary>
         private bool isdisplay = ConfigHelper.Instance.IsGetCoupon;
         /// <summary>
@@ -233,6 +243,8 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Fallback countdown end, fixed once at construction to 12 hours ahead; used only while no
         /// coupon has been taken.
+        /// Fixed when the view model is created. Until a coupon is collected, each new instance
+        /// therefore restarts its countdown at 12 hours.
         /// </summary>
         private DateTime TimeRemaining = DateTime.Now.AddHours(12d);
         /// <summary>
@@ -575,7 +587,9 @@ namespace Wallpaper.ViewModels
 
             // A successful login that is still not VIP can move the user into other plans, so
             // prices are loaded again; a VIP login ends at LoginByVip instead.
-            if (e.LoginStatus == LoginStatus.Succeeded && !AccountManager.Instance.CurrentAccount.IsVip)
+            // Every status change refreshes the logout button; Activate also reloads prices,
+            // because activation can change which plans apply.
+            if (e.LoginStatus == LoginStatus.Succeeded && !AccountManager.Instance.CurrentAccount.IsVip || e.LoginStatus == LoginStatus.Activate)
             {
                 //如果属于域外事件，且用户没有购买成功，则属于域外登录，重新获取价格
                 PriceUpdate();
@@ -585,6 +599,8 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Runs when the view loads: it starts the countdown, awaits the price load, then fills the
         /// list and selects the first plan.
+        /// Appends to the current PriceModels collection instead of replacing it, and selects the
+        /// first plan. Nothing is selected when no plans come back.
         /// </summary>
         public async void Loaded()
         {
@@ -655,7 +671,8 @@ namespace Wallpaper.ViewModels
         /// </summary>
         public void GetBigCouponsThreeSeconds()
         {
-            if (App.TestGroup == PriceTestGroup.TestGroupK && !ConfigHelper.Instance.IsGetCoupon)
+            // The K and Summer groups see this popup, only while no coupon has been collected.
+            if ((App.TestGroup == PriceTestGroup.TestGroupK || App.TestGroup == PriceTestGroup.Summer) && !ConfigHelper.Instance.IsGetCoupon)
             {
                 // The wait runs on a pool thread so the UI stays responsive; both UI changes go
                 // through the dispatcher because HandyControl dialogs belong to the UI thread.
@@ -992,7 +1009,8 @@ namespace Wallpaper.ViewModels
         {
             // A non-VIP user closing without buying (0) is offered the promotion popup, and its
             // integer result replaces the return value; 1 and VIP users close straight away.
-            if (!AccountManager.Instance.CurrentAccount.IsVip)
+            // Nobody is signed in after a log-out, which counts as not VIP.
+            if (AccountManager.Instance.CurrentAccount?.IsVip != true)
             {
                 if (returnValue == 0)
                 {
@@ -1049,9 +1067,12 @@ namespace Wallpaper.ViewModels
 
         /// <summary>
         /// 获得优惠券执行事件
+        /// 修改会员价格
         /// </summary>
         async void ModifyMembershipPrice()
         {
+            // Both values must be saved before LoadingPrice runs. It reads IsGetCoupon to choose
+            // the coupon plans, and the countdown then measures 12 hours from this moment.
             //记录可用优惠券金额
             ConfigHelper.Instance.CouponCollectionTime = System.DateTime.Now;
             // The collection time is stored before the flag, so the timer tick, which switches to
@@ -1060,7 +1081,9 @@ namespace Wallpaper.ViewModels
             ConfigHelper.Instance.IsGetCoupon = true;
             if (ConfigHelper.Instance.IsGetCoupon)
             {
+                //延循会员价格
                 await LoadingPrice();
+                //领完优惠券后异步去更新界面
                 if (PrivilegeItems.Length != 0)
                 {
                     // A new collection replaces the old one, so the previous prices are dropped
@@ -1086,10 +1109,12 @@ namespace Wallpaper.ViewModels
         /// </summary>
         private async System.Threading.Tasks.Task LoadingPrice()
         {
-            // Labels start hidden on every load and are shown again only on the coupon branches.
+            // Labels start hidden on every load and are shown again only on the coupon or student
+            // branches. The group flags below are only ever set to true here.
             IsDisplayLabels = false;
-            // Every branch sets IsExperimentalGroup1; the groups differ only in the label sent to
-            // ABExperiment_Click.
+            // Each price-test group maps to three plan codes. Plan order decides which plan is
+            // selected first. Every reload, including those after a coupon or an account change,
+            // reports the group's entry event again.
             switch (App.TestGroup)
             {
                 case PriceTestGroup.TestGroupA:
@@ -1164,6 +1189,68 @@ namespace Wallpaper.ViewModels
                         }
                     }
                     break;
+                case PriceTestGroup.A0:
+                case PriceTestGroup.A2:
+                    //维持原价
+                   await  GetPrivilege(true, "0006", "0007", "0008");
+                    break;
+                case PriceTestGroup.A1:
+                    AnalysisReportHelper.ABExperiment_Click("进入领券");
+                    if (ConfigHelper.Instance.IsGetCoupon)
+                    {
+                          IsDisplayLabels = true;
+                        await GetPrivilege(true, "0006", "0007", "0008");
+                    }
+                    else
+                    {
+
+                        await GetPrivilege(true, "0019", "0020",  "0021");
+                    }
+                    IsExperimentalGroup1 = true;
+                    break;
+                case PriceTestGroup.A3:
+                    IsExperimentalGroup2 = true;
+                    AnalysisReportHelper.ABExperiment_Click("进入学生");
+                    // For A3 the plans depend on the student status returned by the service on
+                    // each load.
+                    if (await FunctionalServices.QueryStudentURLAsync())
+                    {
+                        IsDisplayLabels = true;
+                        await GetPrivilege(true, "0022", "0004", "0005");
+                    }
+                    else
+                    {
+                        await GetPrivilege(true, "0006", "0007", "0008");
+                    }
+
+
+                    break;
+                case PriceTestGroup.A4:
+                    IsExperimentalGroup3 = true;
+                    AnalysisReportHelper.ABExperiment_Click("进入领券2");
+                    if (ConfigHelper.Instance.IsGetCoupon)
+                    {
+                        IsDisplayLabels = true;
+                        await GetPrivilege(true, "0025", "0026", "0005");
+                    }
+                    else
+                    {
+                        await GetPrivilege(true, "0006", "0023", "0024");
+                    }
+                    break;
+                case PriceTestGroup.Summer:
+                    IsExperimentalGroup4 = true;
+                    AnalysisReportHelper.ABExperiment_Click("进入夏日活动");
+                    if (ConfigHelper.Instance.IsGetCoupon)
+                    {
+                        IsDisplayLabels = true;
+                        await GetPrivilege(true, "0006", "0007", "0008"); 
+                    }
+                    else
+                    {
+                        await GetPrivilege(true, "0027", "0016","0017");
+                    }
+                    break;
                 // Groups without a case, K included, follow the A/H logic and its report label.
                 default:
                     {
@@ -1186,6 +1273,7 @@ namespace Wallpaper.ViewModels
         /// <summary>
         /// Reloads prices after a student binding or a non-VIP login, then rebuilds the list and
         /// selects the first plan.
+        /// 异步去更新界面
         /// </summary>
         public async void PriceUpdate()
         {

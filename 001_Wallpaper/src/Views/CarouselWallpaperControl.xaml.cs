@@ -342,6 +342,14 @@ namespace Wallpaper.Views
             popup.IsOpen = false;
         }
 
+        /// <summary>
+        /// The labels picked in the subscription list are the ones subscribed.
+        /// </summary>
+        private void lvCarousel2_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            this.DataContext.AsViewModel<CarouselWallpaperViewModel>().SelectCarouselLabelsCommand.Execute(lvCarousel2.SelectedItems);
+        }
+
         private async void Bound_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
             // Releasing the mouse on any subscription item asks the view model to update the
