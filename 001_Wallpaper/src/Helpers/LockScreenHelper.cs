@@ -14,7 +14,7 @@ namespace Wallpaper.Helpers
     public static class LockScreenHelper
     {
         static LockScreenWindow s_window;
-        static readonly DispatcherTimer s_timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+        static readonly DispatcherTimer s_timer = new DispatcherTimer(TimeSpan.FromSeconds(1), DispatcherPriority.Normal, (s, e) => Tick(), Application.Current.Dispatcher);
 
         [StructLayout(LayoutKind.Sequential)]
         struct LASTINPUTINFO
@@ -26,20 +26,20 @@ namespace Wallpaper.Helpers
         [DllImport("user32.dll")]
         static extern bool GetLastInputInfo(ref LASTINPUTINFO info);
 
-        static LockScreenHelper()
+        /// <summary>
+        /// Each second: the clock of the shown lock screen, or the lock screen itself once the user
+        /// has been idle for the auto-lock time.
+        /// </summary>
+        static void Tick()
         {
-            s_timer.Tick += (s, e) =>
+            if (Window.IsVisible)
             {
-                if (Window.IsVisible)
-                {
-                    Window.NowTime = DateTime.Now;
-                }
-                else if (ConfigHelper.Instance.AutoLock && IdleTime() >= TimeSpan.FromMinutes(ConfigHelper.Instance.AutoLockTime))
-                {
-                    Preview();
-                }
-            };
-            s_timer.Start();
+                Window.NowTime = DateTime.Now;
+            }
+            else if (ConfigHelper.Instance.AutoLock && IdleTime() >= TimeSpan.FromMinutes(ConfigHelper.Instance.AutoLockTime))
+            {
+                Preview();
+            }
         }
 
         static LockScreenWindow Window => s_window ?? (s_window = new LockScreenWindow());
