@@ -104,5 +104,42 @@ namespace Wallpaper.Tests
             Assert.Equal(("月会员", "仅0.5元/天", "", 15d), (month.VipCategory, month.Promotion, month.SaveString, month.Price));
             Assert.Equal(("永久会员", "原价199元", "已省99.5元"), (eternal.VipCategory, eternal.Promotion, eternal.SaveString));
         }
+
+        [Fact]
+        public void ASetWallpaperIsKeptInMyWallpapersHistory()
+        {
+            var wallpaper = Models.Wallpaper.GetWallpaperByGUID(TestStorage.Sea).Result;
+            Assert.False(wallpaper.IsLocalSaved);
+            wallpaper.DownloadWallpaperPreview().Wait();
+            wallpaper.DownloadWallpaperFully_1080P().Wait();
+            try
+            {
+                wallpaper.SetWallpaperAsLocal();
+                wallpaper.SetWallpaperAsLocal();
+
+                var history = Models.Wallpaper.GetWallpaperFromLocal(0, null, 0, 20).Result;
+                Assert.True(history.Single(w => w.GUID == TestStorage.Sea).IsLocalSaved);
+                Assert.Empty(Models.Wallpaper.GetWallpaperFromLocal(0, 1, 0, 20).Result);
+                Assert.Empty(Models.Wallpaper.GetWallpaperFromLocal(1, null, 0, 20).Result);
+                Assert.True(Models.Wallpaper.GetWallpaperByGUID(TestStorage.Sea).Result.IsLocalSaved);
+            }
+            finally
+            {
+                DataSourceHelper.DeleteLocal(TestStorage.Sea);
+                DataSourceHelper.LocalDS.WallpaperModels.RemoveAll(w => w.GUID == TestStorage.Sea);
+                DataSourceHelper.UpdateLocalDataSource();
+            }
+        }
+
+        [Fact]
+        public void FeedbackIsSentOnlyWithAContact()
+        {
+            var feedback = new UserFeedBackViewModel();
+            Assert.False(feedback.SubmmitCommand.CanExecute(null));
+            feedback.ContactNo = "13800138000";
+            Assert.True(feedback.SubmmitCommand.CanExecute(null));
+            feedback.ContactNo = "";
+            Assert.False(feedback.SubmmitCommand.CanExecute(null));
+        }
     }
 }
