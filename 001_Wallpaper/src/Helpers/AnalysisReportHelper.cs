@@ -46,9 +46,6 @@ namespace Wallpaper.Helpers
         public static void Report_UserFeedBack(string evaluation, string feedBack, string contactType, string contactNo)
             => Send("UserFeedBack", ("evaluation", evaluation), ("feedBack", feedBack), ("contactType", contactType), ("contactNo", contactNo));
 
-        public static void Report_UploadWallpaper(string userId, string nickName, string name, string tags, string comment, string phone)
-            => Send("UploadWallpaper", ("userId", userId), ("nickName", nickName), ("name", name), ("tags", tags), ("comment", comment), ("phone", phone));
-
         static (string, object)[] Of(Models.Wallpaper wallpaper) => new (string, object)[] { ("guid", wallpaper?.GUID), ("title", wallpaper?.Title) };
 
         static void Send(string name, params (string Key, object Value)[] values)
