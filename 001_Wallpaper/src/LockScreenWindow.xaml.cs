@@ -18,6 +18,9 @@ namespace Wallpaper
     /// <summary>
     /// LockScreenWindow.xaml 的交互逻辑
     /// </summary>
+    // The window raises its own change notices; woven setters would return before WallPaper
+    // remembers a picture equal to the one shown.
+    [DoNotNotify]
     public partial class LockScreenWindow : Window , INotifyPropertyChanged
     {
         private DateTime nowTime = DateTime.Now;
