@@ -67,11 +67,11 @@ namespace Wallpaper.Helpers
                 {
                     var info = new MONITORINFOEX { cbSize = Marshal.SizeOf(typeof(MONITORINFOEX)) };
                     var monitor = MonitorFromWindow(window, MONITOR_DEFAULTTONULL);
-                    if (monitor != IntPtr.Zero && GetMonitorInfo(monitor, ref info)) screens.Add(info.szDevice);
+                    if (monitor != IntPtr.Zero && GetMonitorInfo(monitor, ref info) && info.szDevice == deviceName) screens.Add(info.szDevice);
                 }
                 return true;
             }, IntPtr.Zero);
-            AppMaximized?.Invoke(null, new AppMaximizedEvent(screens.Where(s => s == deviceName).ToList()));
+            AppMaximized?.Invoke(null, new AppMaximizedEvent(screens.ToList()));
         }
     }
 }

@@ -15,6 +15,7 @@ namespace Wallpaper.Helpers
         {
             Application.Current?.Dispatcher.Invoke(() =>
             {
+                var owner = Application.Current.MainWindow?.IsVisible == true ? Application.Current.MainWindow : null;
                 var toast = new Window
                 {
                     WindowStyle = WindowStyle.None,
@@ -24,8 +25,8 @@ namespace Wallpaper.Helpers
                     Topmost = true,
                     SizeToContent = SizeToContent.WidthAndHeight,
                     ShowActivated = false,
-                    WindowStartupLocation = Application.Current.MainWindow?.IsVisible == true ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen,
-                    Owner = Application.Current.MainWindow?.IsVisible == true ? Application.Current.MainWindow : null,
+                    WindowStartupLocation = owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen,
+                    Owner = owner,
                     Content = new Border
                     {
                         Background = new SolidColorBrush(Color.FromArgb(0xCC, 0x20, 0x20, 0x20)),
