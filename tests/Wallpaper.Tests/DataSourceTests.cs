@@ -109,7 +109,7 @@ namespace Wallpaper.Tests
                 AppConfigManager.AbroadOssUrl = new Uri(Path.Combine(Repository(), "stubs", "DataStorage") + "/").AbsoluteUri;
                 Tencent_Oss_DataSourceHelper.Instance.Init().Wait();
                 var source = Assert.IsType<AbroadOssDataSource>(Tencent_Oss_DataSourceHelper.Instance.dataSource);
-                Assert.Equal(new[] { "Morning Light", "Starry Night" }, source.OssDS.WallpaperModels.Select(w => w.Name));
+                Assert.Equal(new[] { "Morning Light", "Starry Night", "Flowing Light" }, source.OssDS.WallpaperModels.Select(w => w.Name));
             }
             finally
             {
