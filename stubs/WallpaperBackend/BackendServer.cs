@@ -3,6 +3,10 @@
  * answers the endpoints WallpaperAPIHelper posts to, doing the work on its own store (a JSON file of
  * record lists, saved on every change). Replies use the backend's envelope {is_success, data, info},
  * with data a JSON string of Django-style records ({model, pk, fields}).
+ * It also replaces the payment server's endpoints that FunctionalServices posts to under appPay/api/
+ * (email binding, student mark, subscription signing), answering {succ, msg, data}. A code "mailed"
+ * to an address is appended to the mail file beside the store; the subscription signing is a billing
+ * service, so it only answers a QR image of a signing text that never turns into a payment.
  */
 using System;
 using System.Collections.Generic;
@@ -13,6 +17,7 @@ using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using QRCoder;
 
 namespace WallpaperBackend
 {
@@ -21,11 +26,14 @@ namespace WallpaperBackend
         static readonly string[] s_r_Tables =
         {
             "categories", "wallpapers", "cursors", "icons", "themes", "taskbars", "explorers", "startmenus",
-            "publish_versions", "push_notifications", "authors", "events", "author_applies", "uploads", "admins"
+            "publish_versions", "push_notifications", "authors", "events", "author_applies", "uploads", "admins",
+            "email_codes", "email_bindings", "students"
         };
 
         readonly HttpListener _listener = new HttpListener();
         readonly string _storePath;
+        readonly string _mailPath;
+        readonly Random _random = new Random();
         readonly JObject _store;
         readonly object _lock = new object();
         Thread _thread;
@@ -33,6 +41,7 @@ namespace WallpaperBackend
         public BackendServer(int port, string storePath)
         {
             _storePath = storePath;
+            _mailPath = MailPath(storePath);
             _store = File.Exists(storePath) ? JObject.Parse(File.ReadAllText(storePath)) : new JObject();
             foreach (var table in s_r_Tables)
             {
@@ -169,9 +178,66 @@ namespace WallpaperBackend
                     if (Admin(request["adminId"]) == null) return Result(false);
                     Publish(request, null, (int)request["adminId"], request["badge"], (int?)request["resolutionSupport"] ?? 0);
                     return Result(true);
+                default: return AnswerPay(endpoint, request);
+            }
+        }
+
+        /// <summary>
+        /// The file that the codes mailed to addresses are appended to, one "time, address, code" line each.
+        /// </summary>
+        public static string MailPath(string storePath) => Path.ChangeExtension(storePath, ".mail.txt");
+
+        /// <summary>
+        /// The payment server's reply {succ, msg, data} for one of its endpoints, or null for an unknown one.
+        /// </summary>
+        object AnswerPay(string endpoint, JObject request)
+        {
+            var email = (string)request["email"];
+            var userId = request["userId"];
+            var boundTo = Table("email_bindings").FirstOrDefault(b => (string)b["email"] == email)?["user_id"];
+            switch (endpoint)
+            {
+                case "appPay/api/user/email/isBinding":
+                    return Pay(boundTo == null, boundTo == null ? "没有绑定过邮箱" : "邮箱已经绑定过");
+                case "appPay/api/user/email/sendMail":
+                    if (email == null || !email.Contains("@")) return Pay(false, "邮箱地址错误");
+                    var code = _random.Next(100000, 1000000).ToString();
+                    Insert("email_codes", new JObject { ["email"] = email, ["code"] = code });
+                    File.AppendAllText(_mailPath, $"{DateTime.Now:s}\t{email}\t{code}{Environment.NewLine}", Encoding.UTF8);
+                    return Pay(true, "验证码已发送");
+                case "appPay/api/user/email/checkCode":
+                    return IsLatestCode(email, request["code"]) ? Pay(true, "验证码正确") : Pay(false, "验证码错误");
+                case "appPay/api/user/email/bindingEmail":
+                    if (!IsLatestCode(email, request["code"]) || Absent(userId)) return Pay(false, "验证码错误");
+                    if (boundTo != null) return Pay(Same(boundTo, userId), Same(boundTo, userId) ? "绑定成功" : "邮箱已经绑定过");
+                    Insert("email_bindings", new JObject { ["email"] = email, ["user_id"] = userId });
+                    return Pay(true, "绑定成功");
+                case "appPay/api/user/tag/putStudents":
+                    if (Absent(userId)) return Pay(false, "未登录");
+                    if (!IsStudent(userId)) Insert("students", new JObject { ["user_id"] = userId });
+                    return Pay(true, "保存成功");
+                case "appPay/api/user/tag/getStudents":
+                    return Absent(userId) ? Pay(false, "未登录") : Pay(true, "ok", new JObject { ["isStudents"] = IsStudent(userId) });
+                case "appPay/api/alipay/order/generateSignOfFirstPay":
+                    var plan = request["plan"] as JObject;
+                    if (plan == null || Absent(userId)) return Pay(false, "参数错误");
+                    var text = $"alipay-sign-stub://firstPay?user={userId}&subject={Uri.EscapeDataString((string)plan["Subject"] ?? "")}" +
+                               $"&first={plan["FirstTimePrice"]}&amount={plan["SingleAmount"]}&period={plan["Period"]}&unit={plan["PeriodType"]}";
+                    using (var generator = new QRCodeGenerator())
+                    using (var data = generator.CreateQrCode(text, QRCodeGenerator.ECCLevel.Q))
+                    {
+                        return Pay(true, "ok", new JObject { ["signOrQrCode"] = Convert.ToBase64String(new PngByteQRCode(data).GetGraphic(10)) });
+                    }
                 default: return null;
             }
         }
+
+        bool IsLatestCode(string email, JToken code) =>
+            Same(Table("email_codes").LastOrDefault(c => (string)c["email"] == email)?["code"], code);
+
+        bool IsStudent(JToken userId) => Table("students").Any(s => Same(s["user_id"], userId));
+
+        static object Pay(bool success, string message, JObject data = null) => new { succ = success, msg = message, data };
 
         /// <summary>
         /// Sets a pending application or upload to passed (1) or rejected (2); a pass also publishes it.

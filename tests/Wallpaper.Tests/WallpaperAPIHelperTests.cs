@@ -6,27 +6,32 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
+using TorlaVex.Account;
+using TorlaVex.Common.Enums;
 using Wallpaper.Config;
 using Wallpaper.DataSource.Helper;
 using Wallpaper.DataSource.Model;
+using Wallpaper.Services;
 using WallpaperBackend;
 using Xunit;
 
 namespace Wallpaper.Tests
 {
     /// <summary>
-    /// WallpaperAPIHelper against the backend replacement on localhost, on a store the test writes.
-    /// The helper binds its client to the ApiUrl setting once, so one server serves the whole run.
+    /// WallpaperAPIHelper and FunctionalServices against the backend replacement on localhost, on a store
+    /// the test writes. The helper binds its client to the ApiUrl setting once, so one server serves the whole run.
     /// </summary>
     public class WallpaperAPIHelperTests
     {
+        static readonly string s_r_Store = Path.Combine(Path.GetTempPath(), "wallpaper-backend-" + Guid.NewGuid().ToString("N") + ".json");
+
         static readonly Lazy<BackendServer> s_r_Server = new Lazy<BackendServer>(() =>
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var store = Path.Combine(Path.GetTempPath(), "wallpaper-backend-" + Guid.NewGuid().ToString("N") + ".json");
+            var store = s_r_Store;
             File.WriteAllText(store, JsonConvert.SerializeObject(new
             {
                 categories = new[] { new { id = 1, name = "Nature", type = 1 }, new { id = 2, name = "City", type = 1 } },
@@ -42,7 +47,7 @@ namespace Wallpaper.Tests
             }));
             var server = new BackendServer(port, store);
             server.Start();
-            AppConfigManager.ApiUrl = $"http://localhost:{port}/";
+            AppConfigManager.ApiUrl = AppConfigManager.PayUrl = $"http://localhost:{port}/";
             return server;
         });
 
@@ -86,6 +91,31 @@ namespace Wallpaper.Tests
             Assert.Equal(1, WallpaperAPIHelper.GetUploadWallpaperByAdmin().Single(u => u.Guid == guid).Status);
             Assert.Equal(1, WallpaperAPIHelper.GetWallpaper(guid).AuthorId);
             Assert.False(WallpaperAPIHelper.ReviewUploadWallpaper(admin.Id, false, "late", upload.Id));
+        }
+
+        [Fact]
+        public void AStudentIsMarkedOnceTheMailedCodeBindsTheirAddress()
+        {
+            const string email = "student@example.edu";
+            AccountManager.Instance.LoginByManual(AccountCategory.WeChat).Wait();
+            try
+            {
+                Assert.True(FunctionalServices.IsBindingEmailAsync(email).Result);
+                Assert.True(FunctionalServices.SendMailAsync(email).Result);
+                var code = File.ReadLines(BackendServer.MailPath(s_r_Store)).Last(l => l.Contains(email)).Split('\t')[2];
+
+                Assert.False(FunctionalServices.BindingEmailAsync(email, "000000").Result);
+                Assert.True(FunctionalServices.BindingEmailAsync(email, code).Result);
+                Assert.True(FunctionalServices.CheckCodeAsync(email, code).Result);
+                Assert.False(FunctionalServices.IsBindingEmailAsync(email).Result);
+                Assert.False(FunctionalServices.QueryStudentURLAsync().Result);
+                Assert.True(FunctionalServices.SaveStudentInformationAsync().Result);
+                Assert.True(FunctionalServices.QueryStudentURLAsync().Result);
+            }
+            finally
+            {
+                AccountManager.Instance.Logout();
+            }
         }
 
         [Fact]

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
+using Wallpaper.Config;
 using Wallpaper.Models.JsonModels;
 using System.Collections.Generic;
 
@@ -29,16 +30,16 @@ namespace Wallpaper.Services
     {
         #region URL配置
         /// <summary>
-        /// Endpoints on the payment server. The private ones are used through HtttpWebClient, while
-        /// the public constants are posted to with HttpClient.
+        /// Endpoints on the payment server. The private ones are used through HtttpWebClient, at the
+        /// address of the PayUrl setting, while the public constants are posted to with HttpClient.
         /// </summary>
-        private static string QueryStudent_URL = "https://pay.example/appPay/api/user/tag/getStudents";
-        private static string Save_StudentInformation_URL = "https://pay.example/appPay/api/user/tag/putStudents";
-        private static string SendMail_URL = "https://pay.example/appPay/api/user/email/sendMail";
-        private static string BindingEmail_URL = "https://pay.example/appPay/api/user/email/bindingEmail";
-        private static string CheckCode_URL = "https://pay.example/appPay/api/user/email/checkCode";
-        private static string IsBindingEmail_URL = "https://pay.example/appPay/api/user/email/isBinding";
-        private static string GetSignature_URL = "https://pay.example/appPay/api/alipay/order/generateSignOfFirstPay";
+        private static string QueryStudent_URL => AppConfigManager.PayUrl + "appPay/api/user/tag/getStudents";
+        private static string Save_StudentInformation_URL => AppConfigManager.PayUrl + "appPay/api/user/tag/putStudents";
+        private static string SendMail_URL => AppConfigManager.PayUrl + "appPay/api/user/email/sendMail";
+        private static string BindingEmail_URL => AppConfigManager.PayUrl + "appPay/api/user/email/bindingEmail";
+        private static string CheckCode_URL => AppConfigManager.PayUrl + "appPay/api/user/email/checkCode";
+        private static string IsBindingEmail_URL => AppConfigManager.PayUrl + "appPay/api/user/email/isBinding";
+        private static string GetSignature_URL => AppConfigManager.PayUrl + "appPay/api/alipay/order/generateSignOfFirstPay";
         public const string GetSecurityCodeUrl = " https://pay.example/appPay/api/app/sms/getSecurityCode";
 
         public const string SyncUserInfoUrl = "https://pay.example/appPay/api/user/info/syncUserInfo";

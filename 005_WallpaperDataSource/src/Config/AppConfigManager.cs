@@ -50,6 +50,11 @@ namespace Wallpaper.Config
         /// </summary>
         public static string ApiUrl { get; set; } = ConfigurationManager.AppSettings["ApiUrl"] ?? "http://localhost:5080/";
 
+        /// <summary>
+        /// Base address of the payment server (student verification, email binding, subscription signing).
+        /// </summary>
+        public static string PayUrl { get; set; } = ConfigurationManager.AppSettings["PayUrl"] ?? "http://localhost:5080/";
+
         static bool Flag(string name)
         {
             return bool.TryParse(ConfigurationManager.AppSettings[name], out var value) && value;
