@@ -152,7 +152,7 @@ namespace Wallpaper
 
         public void Pause()
         {
-            _mediaPlayer?.Pause();
+            _mediaPlayer?.SetPause(true);
         }
 
         public void Resume()

@@ -247,10 +247,9 @@ namespace Wallpaper.Models
                 else//如果是动态壁纸
                 {
                     WallpaperHelper.SetAsAnimation(Fully_2K);
-                    // The wallpaper GUID is recorded only for animated wallpapers. Setting a
-                    // static one leaves the stored GUID unchanged.
-                    ConfigHelper.Instance.WallpaperGuid = GUID;
                 }
+                // The GUID of every wallpaper set is recorded, so the last one comes back at start.
+                ConfigHelper.Instance.WallpaperGuid = GUID;
             }
             else
             {
@@ -268,8 +267,8 @@ namespace Wallpaper.Models
                 else//如果是动态壁纸
                 {
                     WallpaperHelper.SetAsAnimation(Fully_1080P);
-                    ConfigHelper.Instance.WallpaperGuid = GUID;
                 }
+                ConfigHelper.Instance.WallpaperGuid = GUID;
             }
 
             // After a new wallpaper is set, playback resumes unless the user paused it by hand.

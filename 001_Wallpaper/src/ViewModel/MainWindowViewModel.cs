@@ -224,9 +224,9 @@ namespace Wallpaper.ViewModel
                 if (wallpaper != null && wallpaper.HasPermisson())
                     wallpaper.SetAsWallpaper();
             }
-            // The lock screen is restored without the permission check used for the desktop
-            // wallpaper.
-            if (ConfigHelper.Instance.AutoLock && !string.IsNullOrEmpty(ConfigHelper.Instance.LockScreenGuid))
+            // The saved lock screen is restored whenever there is one, so auto-lock works once it is
+            // switched on; it goes without the permission check used for the desktop wallpaper.
+            if (!string.IsNullOrEmpty(ConfigHelper.Instance.LockScreenGuid))
             {
                 var wallpaper = await Wallpaper.Models.Wallpaper.GetWallpaperByGUID(ConfigHelper.Instance.LockScreenGuid);
                 if (wallpaper != null)
