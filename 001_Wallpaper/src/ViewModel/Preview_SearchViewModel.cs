@@ -26,6 +26,8 @@ namespace Wallpaper.ViewModel
                 if (string.Equals(keyword, value, StringComparison.Ordinal))
                     return;
                 keyword = value;
+                // A new keyword starts a new list, so no earlier hits stay and none of its own are skipped.
+                Wallpapers.Clear();
                 RaisePropertyChanged();
             }
         }

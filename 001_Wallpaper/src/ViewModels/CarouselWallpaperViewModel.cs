@@ -440,9 +440,9 @@ namespace Wallpaper.ViewModels
                     }
                 }
 
-                // Non-members can queue at most five. A sixth add needs the limit dialog to return
-                // 1. The check assumes CurrentAccount is not null.
-                if (!AccountManager.Instance.CurrentAccount.IsVip && CarouselWallpaper.Wallpapers.Count >= 5)
+                // Non-members, signed out or not, can queue at most five. A sixth add needs the
+                // limit dialog to return 1.
+                if ((AccountManager.Instance.IsLogin == false || AccountManager.Instance.CurrentAccount.IsVip != true) && CarouselWallpaper.Wallpapers.Count >= 5)
                 {
                     var dialog = Dialog.Show<CarouselLimitTip>("Main").Initialize<CarouselLimitTipViewModel>(v =>
                       {
