@@ -18,19 +18,15 @@ namespace Wallpaper.Helper
             Directory.CreateDirectory(folder);
             var start = at.TotalSeconds.ToString(CultureInfo.InvariantCulture);
             var stop = (at.TotalSeconds + 0.5).ToString(CultureInfo.InvariantCulture);
-            using (var libVLC = new LibVLC("--no-audio", "--vout=dummy"))
+            // libvlc takes the scene filter and its options only from the instance, not from the media.
+            using (var libVLC = new LibVLC("--no-audio", "--vout=dummy", "--video-filter=scene", "--scene-format=png", "--scene-ratio=1",
+                "--scene-replace", "--scene-prefix=frame", $"--scene-path={folder}"))
             using (var media = new Media(libVLC, new Uri(videoPath)))
             using (var player = new MediaPlayer(libVLC))
             using (var ended = new ManualResetEventSlim())
             {
                 media.AddOption($":start-time={start}");
                 media.AddOption($":stop-time={stop}");
-                media.AddOption(":video-filter=scene");
-                media.AddOption(":scene-format=png");
-                media.AddOption(":scene-ratio=1");
-                media.AddOption(":scene-replace");
-                media.AddOption(":scene-prefix=frame");
-                media.AddOption($":scene-path={folder}");
                 player.EndReached += (s, e) => ended.Set();
                 player.EncounteredError += (s, e) => ended.Set();
                 player.Play(media);

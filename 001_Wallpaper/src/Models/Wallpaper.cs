@@ -98,8 +98,13 @@ namespace Wallpaper.Models
                 else
                 {
                     // Preview must be an absolute path or URI. A relative path makes the Uri
-                    // constructor throw.
-                    return new BitmapImage(new Uri(Preview));
+                    // constructor throw. The file is read whole and let go, so it can be deleted.
+                    var image = new BitmapImage();
+                    image.BeginInit();
+                    image.CacheOption = BitmapCacheOption.OnLoad;
+                    image.UriSource = new Uri(Preview);
+                    image.EndInit();
+                    return image;
                 }
 
             }
