@@ -468,6 +468,7 @@ namespace Wallpaper.Views
         private void Pause_img_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-播放");
+            ViewModelLocator.Instance.CarouselWallpaperViewModel.PlayDynamicWallpaperCommand.Execute(null);
         }
 
 
@@ -479,6 +480,7 @@ namespace Wallpaper.Views
         private void imgStart_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-暂停");
+            ViewModelLocator.Instance.CarouselWallpaperViewModel.PauseDynamicWallpaperCommand.Execute(null);
         }
 
         /// <summary>
