@@ -1,6 +1,6 @@
 using SDK360Pay.Models;
 using SDK360Pay.Native;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 
@@ -106,7 +106,7 @@ namespace SDK360Pay
         {
             // The native order is cancelled before the local entry is removed.
             SDK360Wrapper.SDK360_CancelPay(ticket);
-            s_r_Orders.Remove(ticket);
+            s_r_Orders.TryRemove(ticket, out _);
         }
 
         /// <summary>
@@ -151,9 +151,10 @@ namespace SDK360Pay
 
         static bool s_IsInit = false;
         /// <summary>
-        /// A plain Dictionary is used without locks, while callbacks arrive on non-UI threads.
+        /// A concurrent table, since callbacks arrive on SDK threads while callers create and
+        /// cancel orders.
         /// </summary>
-        static readonly Dictionary<uint, Sdk360OrderContext> s_r_Orders = new Dictionary<uint, Sdk360OrderContext>();
+        static readonly ConcurrentDictionary<uint, Sdk360OrderContext> s_r_Orders = new ConcurrentDictionary<uint, Sdk360OrderContext>();
         static readonly SDK360_PAYSTATUS_CALLBACK s_r_PayStatusCallback = PayStatusCallback;
     }
 }

@@ -48,12 +48,14 @@ namespace Wallpaper.Tests
         }
 
         [Fact]
-        public void UserIdKeepsFortyCharactersAndRefusesMore()
+        public void UserIdKeepsWhatTheNativeFieldHoldsAndRefusesMore()
         {
-            var request = new Sdk360OrderRequest { UserId = new string('u', 40) };
-            Assert.Equal(40, request.UserId.Length);
-            Assert.Throws<ArgumentOutOfRangeException>(() => request.UserId = new string('u', 41));
-            Assert.Equal(new string('u', 40), request.UserId);
+            Sdk360PayHelper.Init(Env);
+            var request = Order();
+            request.UserId = new string('u', 39);
+            Assert.Contains("user_id=" + request.UserId + "&", Sdk360PayHelper.CreateQrcodeOrder(request).QrCode);
+            Assert.Throws<ArgumentOutOfRangeException>(() => request.UserId = new string('u', 40));
+            Assert.Equal(new string('u', 39), request.UserId);
         }
 
         [Fact]

@@ -24,17 +24,17 @@ namespace SDK360Pay.Models
         public long OrderCreateTime { get; set; }
 
         /// <summary>
-        /// 最大长度不超过40
+        /// 最大长度不超过39（原生字段共40个字符，含结尾的0）
         /// </summary>
         public string UserId {
             get { return _userId; }
             set
             {
-                // Null is allowed, since the null-conditional makes the comparison false. Over 40
-                // characters throws, but the native field holds 39 characters plus the terminator.
-                if (value?.Length > 40)
+                // Null is allowed, since the null-conditional makes the comparison false. Over 39
+                // characters throws, since the native field holds 39 characters plus the terminator.
+                if (value?.Length > 39)
                 {
-                    throw new ArgumentOutOfRangeException(nameof(UserId), "UserId maximum length cannot exceed 40.");
+                    throw new ArgumentOutOfRangeException(nameof(UserId), "UserId maximum length cannot exceed 39.");
                 }
                 _userId = value;
             }
@@ -93,7 +93,7 @@ namespace SDK360Pay.Models
 
 
         /// <summary>
-        /// Despite the name, this reads from the native request struct. A UserId longer than 40
+        /// Despite the name, this reads from the native request struct. A UserId longer than 39
         /// characters cannot come from it, so the setter check never throws here.
         /// </summary>
         internal void CopyFromOderResponse(SdkOrderRequest oderRequest)
