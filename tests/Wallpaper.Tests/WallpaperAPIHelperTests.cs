@@ -124,6 +124,7 @@ namespace Wallpaper.Tests
             Assert.Null(WallpaperAPIHelper.Login("admin", "wrong"));
             Assert.Null(WallpaperAPIHelper.BasicWebAPI<CategoryJsonModel>("no_such_endpoint", null));
             Assert.False(WallpaperAPIHelper.BasicWebAPI("no_such_endpoint", null));
+            Assert.Null(WallpaperAPIHelper.ConvertJson<CategoryJsonModel[]>("{\"id\":1,\"name\":\"Nature\"}"));
         }
 
         [Fact]
@@ -137,6 +138,27 @@ namespace Wallpaper.Tests
                 Assert.Equal(string.Concat(hash.Select(b => b.ToString("X2"))), model.sign);
             }
             Assert.DoesNotContain("pepper", JsonConvert.SerializeObject(model));
+
+            // The timestamp is Unix time wherever the machine is: a fresh domain reads its zone anew.
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+            var shanghai = AppDomain.CreateDomain("shanghai", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                shanghai.DoCallBack(SignInThisDomain);
+                var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                Assert.InRange(long.Parse((string)shanghai.GetData("timestamp")), now - 60, now + 60);
+            }
+            finally
+            {
+                AppDomain.Unload(shanghai);
+                Environment.SetEnvironmentVariable("TZ", zone);
+            }
+        }
+
+        static void SignInThisDomain()
+        {
+            AppDomain.CurrentDomain.SetData("timestamp", GetAccessSecretKeyJsonModel.GetStandardModel("key/file.png", "Wallpaper", "pepper").timestamp);
         }
     }
 }

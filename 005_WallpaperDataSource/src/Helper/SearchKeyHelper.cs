@@ -70,9 +70,9 @@ namespace Wallpaper.DataSource.Helper
             }
             catch (Exception ex)
             {
-                // SearchItemsCount is not reset here, so it keeps its earlier value; if no
-                // "Default" entry exists this line throws out of InitData.
-                PlatformSearchItems = PlatformSearchKeyModels.FirstOrDefault(x => x.Platform == "Default").SearchKeyList;
+                // Without a "Default" entry, or any data yet, there are no search items.
+                PlatformSearchItems = PlatformSearchKeyModels?.FirstOrDefault(x => x.Platform == "Default")?.SearchKeyList;
+                SearchItemsCount = PlatformSearchItems?.Count ?? 0;
             }            
         }
 

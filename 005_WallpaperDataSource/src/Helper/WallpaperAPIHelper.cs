@@ -551,7 +551,8 @@ public class WallpaperAPIHelper
     }
 
     /// <summary>
-    /// Returns default(T) for null, empty or malformed JSON instead of throwing.
+    /// Returns default(T) for null, empty or malformed JSON, or JSON of another shape than T,
+    /// instead of throwing.
     /// </summary>
     public static T ConvertJson<T>(string json)
     {
@@ -562,8 +563,15 @@ public class WallpaperAPIHelper
             {
                 // Validity is checked with System.Text.Json first, but the result is built with
                 // Newtonsoft.Json, so a string both accept still goes through Newtonsoft's own
-                // mapping.
-                return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
+                // mapping, which refuses a shape that does not fit T.
+                try
+                {
+                    return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
+                }
+                catch (Newtonsoft.Json.JsonException)
+                {
+                    return default(T);
+                }
             }
             else
             {

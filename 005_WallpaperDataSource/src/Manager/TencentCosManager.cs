@@ -14,8 +14,7 @@ namespace Wallpaper.DataSource.Manager
 {
     /// <summary>
     /// Singleton wrapper around a COS client. InitCosXml must be called before any other method,
-    /// because every request goes through cosXml and that field starts out null. GetBucketNextPage
-    /// lists a bucket named inline, not bucketVar.
+    /// because every request goes through cosXml and that field starts out null.
     /// </summary>
     public class TencentCosManager
     {
@@ -57,8 +56,8 @@ namespace Wallpaper.DataSource.Manager
         }
 
         /// <summary>
-        /// Asks STS for temporary credentials that allow only the upload actions below, on this
-        /// bucket and region, for 1800 seconds. The long-term secretId and secretKey are used only
+        /// Asks STS for temporary credentials that allow the upload, existence-check and listing
+        /// actions below, on this bucket and region, for 1800 seconds. The long-term secretId and secretKey are used only
         /// to sign this request. InitCosXml reads the "Credentials" entry of the returned
         /// dictionary.
         /// </summary>
@@ -69,8 +68,8 @@ namespace Wallpaper.DataSource.Manager
             string region = regionVar;
             // "*" lets the temporary key act on any object path in the bucket.
             string allowPrefix = "*";
-            // Only upload actions are granted; reading, listing and existence checks are not in
-            // this list.
+            // Upload actions, and the existence check and listing that DoesObjectExist and the
+            // listing methods make.
             string[] actions = {
             // 简单上传
             "name/cos:PutObject",
@@ -85,7 +84,11 @@ namespace Wallpaper.DataSource.Manager
             // 分块上传：上传分块块
             "name/cos:UploadPart",
             // 分块上传：完成分块上传
-            "name/cos:CompleteMultipartUpload"
+            "name/cos:CompleteMultipartUpload",
+            // 查询对象是否存在
+            "name/cos:HeadObject",
+            // 列出存储桶中的对象
+            "name/cos:GetBucket"
                 };
 
 
@@ -197,15 +200,15 @@ namespace Wallpaper.DataSource.Manager
         /// </summary>
         public void GetBucketNextPage()
         {
-            // Lists from nextMarker onward and only prints the result. nextMarker is never updated
-            // here, so repeated calls start from the same point.
+            // Lists bucketVar from nextMarker onward and only prints the result; the marker then
+            // moves on, so repeated calls page through the bucket.
             try
             {
-                string bucketName = "examplebucket-1250000000";
-                GetBucketRequest request = new GetBucketRequest(bucketName);
+                GetBucketRequest request = new GetBucketRequest(bucketVar);
                 request.SetMarker(nextMarker);
                 GetBucketResult result = cosXml.GetBucket(request);
                 ListBucket listBucket = result.listBucket;
+                nextMarker = listBucket.nextMarker;
 
                 Console.WriteLine(result.GetResultInfo());
             }
@@ -224,15 +227,15 @@ namespace Wallpaper.DataSource.Manager
         /// </summary>
         public List<string> GetBucketWithDelimiter(string key)
         {
-            // Returns only object keys directly under the "dir/" prefix. With "/" as the
-            // delimiter, deeper paths are grouped into common prefixes, which are read but not
-            // returned. Returns null on COS errors, so callers must tell null apart from an empty
+            // Returns only object keys directly under the given directory key, e.g. "dir/". With
+            // "/" as the delimiter, deeper paths are grouped into common prefixes, which are read
+            // but not returned. Returns null on COS errors, so callers must tell null apart from an empty
             // list.
             try
             {
                 List<string> list = new List<string>();
-                GetBucketRequest request = new GetBucketRequest(bucketVar+ "/" +key);
-                request.SetPrefix("dir/");//设置路径前缀
+                GetBucketRequest request = new GetBucketRequest(bucketVar);
+                request.SetPrefix(key);//设置路径前缀
                 request.SetDelimiter("/");//设置分隔符，一般为“/”
                 GetBucketResult result = cosXml.GetBucket(request);
                 ListBucket listBucket = result.listBucket;

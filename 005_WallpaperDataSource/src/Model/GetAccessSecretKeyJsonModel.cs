@@ -71,7 +71,7 @@ namespace Wallpaper.DataSource.Model
         /// <returns></returns>
         public string GetTimeStamp()
         {
-            TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
+            TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
             // Convert.ToInt64 rounds the fractional seconds to the nearest whole second.
             return Convert.ToInt64(ts.TotalSeconds).ToString();
         }
