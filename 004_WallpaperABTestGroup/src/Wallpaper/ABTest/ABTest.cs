@@ -59,7 +59,8 @@ namespace Wallpaper.ABTest
                             //拿到总权重
                             int allWeight = group.Weights.Aggregate(0, (all, next) =>
                             {
-                                return all + (int)(next.Weight * 100);
+                                // Rounded as the running sum below is, so the ranges meet the total.
+                                return all + (int)Math.Round(next.Weight * 100, 0);
                             });
                             //产生随机范围数
                             var random = new Random(Guid.NewGuid().GetHashCode()).Next(0, allWeight);
@@ -113,7 +114,8 @@ namespace Wallpaper.ABTest
                             //拿到总权重
                             int allWeight = group.Weights.Aggregate(0, (all, next) =>
                             {
-                                return all + (int)(next.Weight * 100);
+                                // Rounded as the running sum below is, so the ranges meet the total.
+                                return all + (int)Math.Round(next.Weight * 100, 0);
                             });
                             //产生随机范围数
                             var random = new Random(Guid.NewGuid().GetHashCode()).Next(0, allWeight);
