@@ -76,10 +76,11 @@ namespace Wallpaper
                 DefaultValue = FindResource(typeof(Window))
             });
             // Must stay first so a second instance asks for shutdown with code 100 before it
-            // reports anything.
-            // This runs before the other steps so that a second copy requests shutdown with code
-            // 100.
-            VoidSameProgress();
+            // reports anything; that copy then skips every step below.
+            if (VoidSameProgress())
+            {
+                return;
+            }
             Exit += App_Exit;
             // Runs before Report_Start, so both group keys are already in the analytics user info
             // when the start report is sent.
@@ -458,7 +459,10 @@ namespace Wallpaper
             }
         }
 
-        private void VoidSameProgress()
+        /// <summary>
+        /// Returns true for a second copy, which has asked to shut down.
+        /// </summary>
+        private bool VoidSameProgress()
         {
             // On a second launch the single-instance library cleans up and the app asks to shut
             // down with code 100.
@@ -468,7 +472,9 @@ namespace Wallpaper
             {
                 SingleInstance<App>.Cleanup();
                 Shutdown(100);
+                return true;
             }
+            return false;
         }
 
         #region 异常处理
@@ -505,6 +511,9 @@ namespace Wallpaper
 
         private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
+            // This event is the dispatcher's own, so an exception the dispatcher handler has
+            // already reported is not reported again.
+            if (e.Handled) return;
             // Setting Handled keeps the UI running after the exception has been reported.
             e.Handled = true;
             string message = e.Exception.Message;

@@ -64,6 +64,7 @@ namespace Wallpaper
             int LogicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
             int PhysicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
             g.ReleaseHdc(desktop);
+            g.Dispose();
             // Physical over logical height; e.g. 1620 physical lines against 1080 logical gives
             // 1.5 at 150% scaling.
             return (float)PhysicalScreenHeight / (float)LogicalScreenHeight;
@@ -115,7 +116,8 @@ namespace Wallpaper
             window.Width = mainWindowHandle.Right - mainWindowHandle.Left + 1;
             window.Height = mainWindowHandle.Bottom - mainWindowHandle.Top + 1;
 
-            // Get Screen
+            // Get Screen; the previous tick's Graphics is released first
+            g?.Dispose();
             g = Graphics.FromHwnd(GetWallpaperHWND());
             g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighSpeed;
             SolidBrush textColor = new SolidBrush(Color.FromArgb(100, 100, 100));
@@ -168,6 +170,7 @@ namespace Wallpaper
 
 
             }
+            textColor.Dispose();
 
 
 
@@ -327,6 +330,8 @@ namespace Wallpaper
             // eighth the size inside it.
             g.FillRectangle(blackBrush, new Rectangle(EyePos.X - size / 4, EyePos.Y - size / 4, size / 2, size / 2));
             g.FillRectangle(whiteBrush, new Rectangle(EyePos.X - size / 16, EyePos.Y - size / 16, size / 8, size / 8));
+            whiteBrush.Dispose();
+            blackBrush.Dispose();
 
 
         }

@@ -106,6 +106,7 @@ namespace Wallpaper
                     LoadImgs();
                 }
             }
+            dialog.Dispose();
         }
 
         #endregion
@@ -202,10 +203,10 @@ namespace Wallpaper
 
             /* 清除缓存的临时文件 */
             var dirPath = Directory.GetCurrentDirectory() + @"\temp\";
-            // Any exception is ignored here, including the one raised when the temp folder does
-            // not exist.
+            // A missing temp folder counts as cleared; a folder that can't be deleted is reported.
             try { Directory.Delete(dirPath, true); }
-            catch { }
+            catch (DirectoryNotFoundException) { }
+            catch (Exception) { btn_clear.Enabled = true; btn_clear.Text = "清除失败"; return; }
 
             btn_clear.Enabled = true;
             btn_clear.Text    = "清除成功";

@@ -24,8 +24,9 @@ namespace Wallpaper
             this.Loaded += VlcWrapWallpaperWindow_Loaded;
             this.Unloaded += VlcWrapWallpaperWindow_Unloaded;
             // Display changes arrive through a static system event that is raised independently of
-            // whether this window is loaded.
+            // whether this window is loaded; the window leaves it when it closes.
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged+= SystemEvents_DisplaySettingsChanged;
+            this.Closed += (s, e) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
@@ -72,6 +73,8 @@ namespace Wallpaper
             {
                 var media = new Media(_libVLC, new Uri(videoFilePath));
                 _mediaPlayer.Play(media);
+                // The player keeps its own reference to the media.
+                media.Dispose();
             }
             // Adding the tool-window extended style keeps this window out of the taskbar and
             // Alt+Tab.
@@ -145,7 +148,8 @@ namespace Wallpaper
         {            
             isResize = false;
             if (this.IsLoaded)
-                _mediaPlayer.Play(new Media(_libVLC, new Uri(file)));
+                using (var media = new Media(_libVLC, new Uri(file)))
+                    _mediaPlayer.Play(media);
 
             videoFilePath=file;
         }

@@ -67,6 +67,24 @@ namespace Wallpaper.Tests
         }
 
         [Fact]
+        public void EachTickReleasesThePreviousTicksGraphics()
+        {
+            using (var form = new Form1())
+            {
+                Invoke(form, "Form1_Load");
+                Invoke(form, "timer1_Tick");
+                var first = (Graphics)typeof(Form1).GetField("g", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                _ = first.DpiX;
+                Invoke(form, "timer1_Tick");
+                Assert.ThrowsAny<System.ArgumentException>(() => first.DpiX);
+                Invoke(form, "Form1_FormClosing", new FormClosingEventArgs(CloseReason.UserClosing, false));
+            }
+        }
+
+        static void Invoke(Form1 form, string handler, System.EventArgs e = null) =>
+            typeof(Form1).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, e ?? System.EventArgs.Empty });
+
+        [Fact]
         public void TheProgramKeepsRunningWhileItsGraphicsAreFinalized()
         {
             // A small nursery makes the collector, and so the finalizers, run within the first second.

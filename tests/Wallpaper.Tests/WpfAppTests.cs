@@ -69,6 +69,16 @@ namespace Wallpaper.Tests
         }
 
         [Fact]
+        public void TheLockScreenGetsRandomPreviewsOnlyOfTheAskedType()
+        {
+            var pictures = Models.Wallpaper.GetRandomPreviewWallpaperFormInternet(Infrastructure.Enum.WallpaperType.Picture, 5).Result;
+            Assert.Equal(5, pictures.Length);
+            Assert.All(pictures, w => Assert.Contains(w.GUID, new[] { TestStorage.Sky, TestStorage.Sea }));
+            // The storage holds no dynamic wallpaper.
+            Assert.Empty(Models.Wallpaper.GetRandomPreviewWallpaperFormInternet(Infrastructure.Enum.WallpaperType.Dynamic, 5).Result);
+        }
+
+        [Fact]
         public void RemovingTheCurrentCarouselWallpaperShowsTheNextOne()
         {
             var guids = new[] { "carousel-a", "carousel-b", "carousel-c" };

@@ -108,6 +108,8 @@ namespace Wallpaper.Controls
             else
             {
                 imgHead.Visibility = Visibility.Collapsed;
+                // The last user's picture goes, so a next user without one shows the default.
+                imgHead.Source = null;
                 imgHeadDefault.Visibility = Visibility.Visible;
                 imgVip.Visibility = Visibility.Collapsed;
                 imgVipDefault.Visibility = Visibility.Visible;

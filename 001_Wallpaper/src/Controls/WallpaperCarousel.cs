@@ -288,7 +288,8 @@ namespace Wallpaper.Controls
         #region Player Logics
         private async void TryLoadWallpaperToPlayer()
         {
-            if (CanLoadWallpaperToPlayer)
+            // An empty list has no item 0 to play, so it loads nothing.
+            if (CanLoadWallpaperToPlayer && Wallpapers.Any())
             {
                 // The first load always plays item 0, whatever SelectedWallpaperIndex holds.
                 var targetPath = Wallpapers.ToArray()[0].Detail;

@@ -217,7 +217,7 @@ namespace Wallpaper.Models
                             // at index 19, a full page makes 40 and index 20 is shown. If nothing
                             // was added, index 20 meets the check and wraps to 0.
                             CurrentIndex++;
-                            if (CurrentIndex >= Wallpapers.Count - 1)
+                            if (CurrentIndex >= Wallpapers.Count)
                             {
                                 CurrentIndex = 0;
                             }
@@ -338,6 +338,7 @@ namespace Wallpaper.Models
 
                 // The first wallpaper is shown immediately instead of after a full interval. The
                 // timer starts even when the list is empty.
+                CurrentIndex = 0;
                 CurrentWallpaper = Wallpapers[0];
 
                 CurrentWallpaper.SetAsWallpaper();
@@ -401,7 +402,7 @@ namespace Wallpaper.Models
                         {
                             await GetWallpaperTtype();
                             CurrentIndex++;
-                            if (CurrentIndex >= Wallpapers.Count - 1)
+                            if (CurrentIndex >= Wallpapers.Count)
                             {
                                 CurrentIndex = 0;
                             }

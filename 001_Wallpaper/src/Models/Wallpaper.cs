@@ -606,11 +606,11 @@ namespace Wallpaper.Models
                 var wallpapers = DataSourceHelper.OssDS.WallpaperModels.Where(v => v.Type == (int)type).ToList();
 
                 List<Wallpaper> wallpaperList = new List<Wallpaper>();
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < count && wallpapers.Count > 0; i++)
                 {
                     // Picks are drawn with replacement, so the same wallpaper can appear more than
-                    // once. If no wallpaper has this type, Next(0) returns 0 and indexing the
-                    // empty list throws. A count of 0 or less returns an empty array.
+                    // once. If no wallpaper has this type, or the count is 0 or less, the array
+                    // is empty.
                     var item = wallpapers[random.Next(wallpapers.Count)];
 
                     Wallpaper wallpaper = new Wallpaper()

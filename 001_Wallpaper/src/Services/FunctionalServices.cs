@@ -530,10 +530,10 @@ namespace Wallpaper.Services
             }
 
             JObject jObject = JObject.Parse(result);
-            // If the raw text contains "succ" anywhere, that top-level flag decides the result. If
-            // not, the reply counts as successful. For example, {"succ":false} gives false and
+            // If the reply has a top-level "succ" key, that flag decides the result. If not, the
+            // reply counts as successful. For example, {"succ":false} gives false and
             // {"msg":"ok"} gives true.
-            return result.Contains("succ") ? Convert.ToBoolean(jObject["succ"]) : true;
+            return jObject["succ"] != null ? Convert.ToBoolean(jObject["succ"]) : true;
         }
 
         /// <summary>

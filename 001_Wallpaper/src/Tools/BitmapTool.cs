@@ -131,9 +131,12 @@ namespace Wallpaper.Tools
                 var encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(source));
                 encoder.Save(ms);
-                // The stream is disposed once the Bitmap is returned, so that Bitmap depends on
-                // its data having already been read.
-                return new Bitmap(ms);
+                // GDI+ reads a stream-backed Bitmap lazily, so a copy that owns its pixels is
+                // returned before the stream is disposed.
+                using (var image = new Bitmap(ms))
+                {
+                    return new Bitmap(image);
+                }
             }
         }
 
@@ -165,11 +168,10 @@ namespace Wallpaper.Tools
             var source = ToBitmap(Bytes2ImageThumnail(sourceData));
             var source2 = ToBitmap(ErrorMaskBitmap);
 
-            // The canvas is the larger of both sizes; the 56 pixel thumbnail is drawn at the top
-            // left and the mask 15 pixels in, so an example 80 by 80 mask gives an 80 by 80
-            // canvas.
-            int w = System.Math.Max(source.Width, source2.Width);
-            int h = System.Math.Max(source.Height, source2.Height);
+            // The canvas holds both; the 56 pixel thumbnail is drawn at the top left and the mask
+            // 15 pixels in, so an example 80 by 80 mask gives a 95 by 95 canvas.
+            int w = System.Math.Max(source.Width, source2.Width + 15);
+            int h = System.Math.Max(source.Height, source2.Height + 15);
             //先创建一个bitmap
             var target = new System.Drawing.Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             var g = Graphics.FromImage(target);
@@ -189,7 +191,9 @@ namespace Wallpaper.Tools
             g.Dispose();
             //输出底框的bitmapsource
 
-            return ToBitmapImage(target);
+            var thumbnail = ToBitmapImage(target);
+            target.Dispose();
+            return thumbnail;
         }
 
         /// <summary>
@@ -312,20 +316,24 @@ namespace Wallpaper.Tools
                 BitmapImage bitmap = new BitmapImage();
                 using (FileStream file = System.IO.File.OpenRead(path))
                 {
+                    // The decode size counts only when set before EndInit, so the size is read
+                    // from the file's first frame first.
+                    var frame = BitmapFrame.Create(file, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
                     bitmap.BeginInit();
                     bitmap.StreamSource = file;
                     bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                    bitmap.EndInit();
 
                     //如果图片的长或者宽超过4000就要指定BitMap的Width和Height
-                    if (bitmap.PixelHeight > 4000)
+                    if (frame.PixelHeight > 4000)
                     {
                         bitmap.DecodePixelHeight = 4000;
                     }
-                    if (bitmap.PixelWidth > 4000)
+                    if (frame.PixelWidth > 4000)
                     {
                         bitmap.DecodePixelWidth = 4000;
                     }
+                    file.Position = 0;
+                    bitmap.EndInit();
 
                     bitmap.Freeze();
                 }

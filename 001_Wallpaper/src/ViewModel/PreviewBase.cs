@@ -184,7 +184,17 @@ namespace Wallpaper.ViewModel
         public async Task<int> AddItemsToWallpapers()
         {
             IsLoading = true;
-            var newResources = await GetNewWallpaper();
+            Models.Wallpaper[] newResources;
+            try
+            {
+                newResources = await GetNewWallpaper();
+            }
+            catch
+            {
+                // A failed fetch ends the loading state, so a later scroll can load again.
+                IsLoading = false;
+                throw;
+            }
             // Only a fully empty page ends scrolling; a page that is all duplicates keeps
             // IsEndOfScroll false.
             if (newResources.Length == 0)

@@ -499,17 +499,18 @@ namespace Wallpaper.ViewModels
                     // Waits before the first check, so a new QR code is first queried about two
                     // seconds after it appears.
                     Task.Delay(2000).Wait();
-                    // QRcodeModel is read again after this check; if another thread sets it to
-                    // null in between, the next dereference fails inside the task.
-                    if (QRcodeModel != null)
+                    // QRcodeModel is read once, so the UI thread clearing it in between (a refused
+                    // trade, Dispose) cannot fail this check.
+                    var qrcodeModel = QRcodeModel;
+                    if (qrcodeModel != null)
                     {
                         lock (_QRcodeModelUpdateLocker)
                         {
                             // Blocks the thread-pool thread until the status update finishes, so
                             // checks never overlap and there is always at least two seconds
                             // between them.
-                            QRcodeModel.UpdateStatusAsync().Wait();
-                            if (QRcodeModel.TradeStatus == TradeStatus.Success)
+                            qrcodeModel.UpdateStatusAsync().Wait();
+                            if (qrcodeModel.TradeStatus == TradeStatus.Success)
                             {
                                 // Invoke returns as soon as the async lambda reaches its first
                                 // await, so the poll does not wait for the refresh or for
@@ -594,10 +595,11 @@ namespace Wallpaper.ViewModels
                 }
                 else
                 {
-                    // The result is stored even if it is null, so a failed request on Store is
-                    // remembered for that category.
+                    // Only a trade is stored, so a failed request on Store is asked again next
+                    // time; a second click that answers first is replaced, not added twice.
                     QRcodeModel = await PaymentManager.Instance.BuyPrivileges(privilege, AccountManager.Instance.CurrentAccount.Id, AccountManager.Instance.CurrentAccount.Token, accountCategory, App.platform, InstallHelper.GetInstallDateTime(), InstallHelper.GetUpdateDateTime());
-                    QRCodeModels.Add(privilege.Category, QRcodeModel);
+                    if (QRcodeModel != null)
+                        QRCodeModels[privilege.Category] = QRcodeModel;
                 }
             }
             else
@@ -760,10 +762,10 @@ namespace Wallpaper.ViewModels
                     {
                         // The item is keyed by the FunctionId that comes back from the server, and
                         // that id need not be one of the requested ones.
-                        // Dictionary.Add throws if the same FunctionId is already present, for
-                        // example when the server returns one id twice.
+                        // An id that is already cached, for example one the server returns twice
+                        // or that another screen loaded meanwhile, is replaced.
                         //存储到缓存中
-                        StoredPrivileges.Add(item.FunctionId, item);
+                        StoredPrivileges[item.FunctionId] = item;
                         ret.Add(item);
                     }
                 }

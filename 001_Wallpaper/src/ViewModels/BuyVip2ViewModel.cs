@@ -88,6 +88,10 @@ namespace Wallpaper.ViewModels
         private bool isfinally;
         private bool isdisplayoffsetbutton;
         /// <summary>
+        /// The countdown timer that Loaded starts; Dispose stops it.
+        /// </summary>
+        private DispatcherTimer dispatcherTimer;
+        /// <summary>
         /// Backs IsSelectSubscription; writing this public field directly skips the change
         /// notification, so the view only updates through the property.
         /// </summary>
@@ -357,7 +361,7 @@ namespace Wallpaper.ViewModels
         public bool IsDisplayOffsetButton
         {
             get
-            { return !isdisplayoffsetbutton; }
+            { return isdisplayoffsetbutton; }
             set
             {
                 if (isdisplayoffsetbutton == value)
@@ -604,10 +608,9 @@ namespace Wallpaper.ViewModels
         /// </summary>
         public async void Loaded()
         {
-            DispatcherTimer dispatcherTimer = new DispatcherTimer();
+            dispatcherTimer = new DispatcherTimer();
             dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
-            // 10 ms ticks keep the millisecond digits moving; the timer is local and keeps ticking
-            // as long as the dispatcher runs it.
+            // 10 ms ticks keep the millisecond digits moving until Dispose stops the timer.
             dispatcherTimer.Interval = new System.TimeSpan(0, 0, 0, 0, 10);
             dispatcherTimer.Start();
             // Prices must be loaded before PrivilegeItems is read below.
@@ -1035,6 +1038,7 @@ namespace Wallpaper.ViewModels
         public override void Dispose()
         {
             base.Dispose();
+            dispatcherTimer?.Stop();
             this.CloseAction = null;
             // These three removals mirror the three += in the constructor; adding a subscription
             // there needs a matching removal here.
@@ -1260,6 +1264,7 @@ namespace Wallpaper.ViewModels
                         if (ConfigHelper.Instance.IsGetCoupon)
                         {
                             IsDisplayLabels = true;
+                            RecordDisplayStatus = IsDisplayLabels;
                             await GetPrivilege(true, "0025", "0026", "0005");
                         }
                         else

@@ -729,10 +729,19 @@ namespace Wallpaper.ViewModels
                         break;
                 }
                 // Any non-empty selection starts the carousel, and an empty one pauses it.
-                // Starting does nothing when it is already playing.
+                // Starting does nothing when it is already playing. A stopped video or picture
+                // carousel first fetches the chosen categories and starts as a mode switch does.
                 if (SelectCarouselLabels.Count > 0)
                 {
-                    StartCarousel();
+                    if (ConfigHelper.Instance.CarouselType != "Customization" && !CarouselWallpaper.IsPlaying)
+                    {
+                        await UpdatingBackground();
+                        StartSubscribe();
+                    }
+                    else
+                    {
+                        StartCarousel();
+                    }
                 }
                 else
                 {
@@ -925,9 +934,12 @@ namespace Wallpaper.ViewModels
             // interval.
             await CarouselWallpaper.GetWallpaperTtype();
             CarouselWallpaper.Get20 = 0;
-            // Assumes GetWallpaperTtype filled Wallpapers. If a subscribed category returns
-            // nothing, indexing [0] throws, and in an async Task this surfaces to whoever awaits
-            // it.
+            // If the subscribed categories return nothing, the queue stays empty and nothing is
+            // applied.
+            if (CarouselWallpaper.Wallpapers.Count == 0)
+            {
+                return;
+            }
             CarouselWallpaper.CurrentWallpaper = CarouselWallpaper.Wallpapers[0];
             CarouselWallpaper.CurrentWallpaper.SetAsWallpaper();
 

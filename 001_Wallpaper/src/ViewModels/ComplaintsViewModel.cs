@@ -312,7 +312,7 @@ namespace Wallpaper.ViewModels
                 }
                 if (v.Length == 11)
                 {
-                    if (Regex.IsMatch(v, "^0?(13[0-9]|14[5-9]|15[012356789]|166|17[0-8]|18[0-9]|19[89])[0-9]{8}$") == false)
+                    if (Regex.IsMatch(v, "^0?(13[0-9]|14[5-9]|15[012356789]|16[2567]|17[0-8]|18[0-9]|19[0-35-9])[0-9]{8}$") == false)
                     {
                         ComplaintsWindow.PhoneBorder.BorderBrush = Brushes.Red;
                         IsPhoneNumber = false;

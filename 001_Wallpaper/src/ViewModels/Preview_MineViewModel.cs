@@ -336,43 +336,52 @@ namespace Wallpaper.ViewModels
         /// </summary>
         public async void CheckWallpaper(string videoFilePath)
         {
-            // Runs as async void, so exceptions from hashing, validation or saving are not
-            // observed by any caller.
-            IsUploadingWallpaper = true;
-            // Hashing and validation run off the UI thread; Item1 true means stop and show Item2.
-            var result = await Task.Run(() =>
+            try
             {
-                //获取视频文件的MD5值
-                var md5Str = MD5Helper.CalculateMD5(videoFilePath);
-                //先排除掉重复的视频壁纸
-                WallpaperDescriptionJsonModel repeat = DataSourceHelper.LocalDS?.WallpaperModels.FirstOrDefault(v => v.MD5 == md5Str);
-                // A duplicate is detected by file content MD5, not by name or path.
-                if (repeat != null)
-                    return new Tuple<bool, string>(true, $"该视频已经上传过了,文件名：{repeat.Name}");
+                // Runs as async void, so exceptions from hashing, validation or saving are caught
+                // here.
+                IsUploadingWallpaper = true;
+                // Hashing and validation run off the UI thread; Item1 true means stop and show Item2.
+                var result = await Task.Run(() =>
+                {
+                    //获取视频文件的MD5值
+                    var md5Str = MD5Helper.CalculateMD5(videoFilePath);
+                    //先排除掉重复的视频壁纸
+                    WallpaperDescriptionJsonModel repeat = DataSourceHelper.LocalDS?.WallpaperModels.FirstOrDefault(v => v.MD5 == md5Str);
+                    // A duplicate is detected by file content MD5, not by name or path.
+                    if (repeat != null)
+                        return new Tuple<bool, string>(true, $"该视频已经上传过了,文件名：{repeat.Name}");
 
-                //检查完整性
-                if (!MediaInfoHelper.IsValid(videoFilePath))
-                    return new Tuple<bool, string>(true, $"视频文件{System.IO.Path.GetFileName(videoFilePath)}不合法，请检查!");
+                    //检查完整性
+                    if (!MediaInfoHelper.IsValid(videoFilePath))
+                        return new Tuple<bool, string>(true, $"视频文件{System.IO.Path.GetFileName(videoFilePath)}不合法，请检查!");
 
-                return new Tuple<bool, string>(false, null);
-            });
+                    return new Tuple<bool, string>(false, null);
+                });
 
-            if (result.Item1)
-            {
-                // The busy flag is cleared before the blocking message box so the UI does not stay
-                // in the uploading state.
+                if (result.Item1)
+                {
+                    // The busy flag is cleared before the blocking message box so the UI does not stay
+                    // in the uploading state.
+                    IsUploadingWallpaper = false;
+                    MessageBox.Show(result.Item2);
+                    return;
+                }
+
+
+                await SaveFilePath(videoFilePath);
                 IsUploadingWallpaper = false;
-                MessageBox.Show(result.Item2);
-                return;
+
+                // Appends after the current count, so the new entry appears only if it falls past what
+                // is already listed.
+                AddItemsToWallpapers();
             }
-
-
-            await SaveFilePath(videoFilePath);
-            IsUploadingWallpaper = false;
-
-            // Appends after the current count, so the new entry appears only if it falls past what
-            // is already listed.
-            AddItemsToWallpapers();
+            catch (Exception ex)
+            {
+                // A failed import ends the busy state and tells the user why.
+                IsUploadingWallpaper = false;
+                MessageBox.Show(ex.Message);
+            }
         }
         /// <summary>
         /// 本地导入静态壁纸
@@ -380,10 +389,19 @@ namespace Wallpaper.ViewModels
         /// <param name="staticFilePath"></param>
         public async void LocalImportStaticWallpaper(string staticFilePath)
         {
-            IsUploadingWallpaper = true;
-            await SaveStaticWallpaperFilePath(staticFilePath);
-            IsUploadingWallpaper = false;
-            AddItemsToWallpapers();
+            try
+            {
+                IsUploadingWallpaper = true;
+                await SaveStaticWallpaperFilePath(staticFilePath);
+                IsUploadingWallpaper = false;
+                AddItemsToWallpapers();
+            }
+            catch (Exception ex)
+            {
+                // A failed import ends the busy state and tells the user why.
+                IsUploadingWallpaper = false;
+                MessageBox.Show(ex.Message);
+            }
         }
 
         /// <summary>

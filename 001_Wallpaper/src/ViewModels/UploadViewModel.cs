@@ -390,8 +390,9 @@ namespace Wallpaper.ViewModels
                 return;
             }
 
-            // The extension keeps its leading dot and becomes the last segment of the key, e.g. a
-            // name "Sea" and a .mp4 file end the key in "_Sea_.mp4".
+            // The extension keeps its leading dot and follows the category, the last segment of
+            // the key, e.g. a name "Sea", the category "Nature" and a .mp4 file end the key in
+            // "_Sea_Nature.mp4".
             var ext = Path.GetExtension(WallpaperFilePath);
 
             var name = WallpaperUploadName;
@@ -402,14 +403,24 @@ namespace Wallpaper.ViewModels
             var date = DateTime.Now.ToString("yyyyMMddHHmmss");
 
             // Path.Combine adds no separator because the prefix already ends in '/', giving
-            // wallpaper_upload/{date}_{user id}_{nickname}_{name}_{ext}.
-            var ossPath = Path.Combine("wallpaper_upload/", date + "_" + useId + "_" + username + "_" + name + "_" + ext);
+            // wallpaper_upload/{date}_{user id}_{nickname}_{name}_{category}{ext}.
+            var ossPath = Path.Combine("wallpaper_upload/", date + "_" + useId + "_" + username + "_" + name + "_" + WallpaperCategory + ext);
 
             // IsUpload brackets the storage call, which runs on a worker thread through Task.Run
             // so the dialog stays responsive; the await resumes on the UI thread before IsUpload
             // is cleared.
             IsUpload = true;
-            await Task.Run(()=> DataSourceHelper.UploadFile(ossPath, WallpaperFilePath));
+            try
+            {
+                await Task.Run(()=> DataSourceHelper.UploadFile(ossPath, WallpaperFilePath));
+            }
+            catch (Exception ex)
+            {
+                // A failed upload keeps the dialog open, so the user can try again or close it.
+                IsUpload = false;
+                MessageBox.Show(ex.Message);
+                return;
+            }
             IsUpload = false;
 
 

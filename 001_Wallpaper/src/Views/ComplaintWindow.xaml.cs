@@ -98,13 +98,13 @@ namespace Wallpaper.Views
         /// </summary>
         private void MobilePhoneText_KeyDown(object sender, KeyEventArgs e)
         {
-            // Only digit keys on the number pad and the top row get through; every other key is
-            // marked handled.
+            // Only digit keys on the number pad and the top row without Shift get through; every
+            // other key is marked handled.
             if (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)
             {
                 e.Handled = false;
             }
-            else if (e.Key >= Key.D0 && e.Key <= Key.D9)
+            else if (e.Key >= Key.D0 && e.Key <= Key.D9 && (Keyboard.Modifiers & ModifierKeys.Shift) == 0)
             {
                 e.Handled = false;
             }

@@ -356,8 +356,9 @@ namespace Wallpaper.Views
         /// <param name="e"></param>
         private void MainWindow_Closed(object sender, EventArgs e)
         {
-            // Detach from the static event so a closed widget is no longer updated.
+            // Detach from the static events so a closed widget is no longer updated.
             Models.Wallpaper.PlayStatusChanged -= Wallpaper_PlayStatusChanged;
+            DesktopIconAction -= DesktopIconChangeText;
             
         }
 

@@ -112,6 +112,10 @@ namespace Wallpaper.Views.Dialog
                     ViewModelLocator.Instance.MainWindowViewModel.StudentBinding?.Invoke();
                     System.Windows.MessageBox.Show("绑定成功");
                 }
+                else
+                {
+                    System.Windows.MessageBox.Show("绑定失败");
+                }
 
             }
             else
