@@ -84,7 +84,7 @@ namespace Wallpaper
                     // after the list is replaced.
                     moreList.SelectedIndex = -1;
 
-                    MoreWallpapers = await Wallpaper.Models.Wallpaper.GetRandomPreviewWallpaperFormInternet((Infrastructure.Enum.WallpaperType.Dynamic), 5) ;
+                    MoreWallpapers = await Wallpaper.Models.Wallpaper.GetRandomPreviewWallpaperFormInternet(Infrastructure.Enum.WallpaperType.Video, 5) ;
                 }
             };
         }

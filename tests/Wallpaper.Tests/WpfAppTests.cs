@@ -75,7 +75,7 @@ namespace Wallpaper.Tests
             Assert.Equal(5, pictures.Length);
             Assert.All(pictures, w => Assert.Contains(w.GUID, new[] { TestStorage.Sky, TestStorage.Sea }));
             // The storage holds no dynamic wallpaper.
-            Assert.Empty(Models.Wallpaper.GetRandomPreviewWallpaperFormInternet(Infrastructure.Enum.WallpaperType.Dynamic, 5).Result);
+            Assert.Empty(Models.Wallpaper.GetRandomPreviewWallpaperFormInternet(Infrastructure.Enum.WallpaperType.Video, 5).Result);
         }
 
         [Fact]

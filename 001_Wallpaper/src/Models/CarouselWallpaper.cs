@@ -509,7 +509,7 @@ namespace Wallpaper.Models
                 // The constructor put "推荐" at index 0 of both category lists, so subtracting 1
                 // gives the category's position in the source list. The first real category, at
                 // list index 1, becomes 0. A label not in the list gives -2.
-                int index = (Type == WallpaperType.static_ ? Categorys_static.ToList().IndexOf(SelectCarouselLabels) : Categorys_dynamic.ToList().IndexOf(SelectCarouselLabels)) - 1;
+                int index = (Type == WallpaperType.Picture ? Categorys_static.ToList().IndexOf(SelectCarouselLabels) : Categorys_dynamic.ToList().IndexOf(SelectCarouselLabels)) - 1;
                 wallpapers =(await Wallpaper.GetPreviewWallpaperFromInternet(Type,index,Get20, Get20 + 20)).ToList();
             }
             Get20 += 20;
@@ -538,20 +538,20 @@ namespace Wallpaper.Models
 
         public async Task GetWallpaperTtype()
         {
-            // Enum.Parse throws if the configured name is not a WallpaperType member. Only static_
-            // and dynamic have subscription lists; any other type leaves the list empty and
+            // Enum.Parse throws if the configured name is not a WallpaperType member. Only Picture
+            // and Video have subscription lists; any other type leaves the list empty and
             // returns without fetching.
             global::Wallpaper.Infrastructure.Enum.WallpaperType Type = (WallpaperType)Enum.Parse(typeof(WallpaperType), ConfigHelper.Instance.CarouselType);
             List<string>strings=new List<string>();
             switch (Type)
             {
-                case WallpaperType.static_:
+                case WallpaperType.Picture:
                     foreach (var item in ConfigHelper.Instance.SubscribecWallpapers)
                     {
                         strings.Add(item);
                     }
                     break;
-                case WallpaperType.dynamic:
+                case WallpaperType.Video:
                     foreach (var item in ConfigHelper.Instance.SubscribeDynamicWallpapers)
                     {
                         strings.Add(item);

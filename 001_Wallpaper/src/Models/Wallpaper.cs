@@ -207,7 +207,7 @@ namespace Wallpaper.Models
 
                 // The second argument is true only for static wallpapers. The lock-screen GUID is
                 // recorded for both static and animated ones.
-                LockScreenHelper.ChangeWallpaper(Fully_2K, Type == WallpaperType.Normal);//缓存加载预览图进来
+                LockScreenHelper.ChangeWallpaper(Fully_2K, Type == WallpaperType.Picture);//缓存加载预览图进来
                 ConfigHelper.Instance.LockScreenGuid = GUID;
             }
             else
@@ -219,7 +219,7 @@ namespace Wallpaper.Models
                 }
                 #endregion
 
-                LockScreenHelper.ChangeWallpaper(Fully_1080P, Type == WallpaperType.Normal);//缓存加载预览图进来
+                LockScreenHelper.ChangeWallpaper(Fully_1080P, Type == WallpaperType.Picture);//缓存加载预览图进来
                 ConfigHelper.Instance.LockScreenGuid = GUID;
             }
         }
@@ -245,7 +245,7 @@ namespace Wallpaper.Models
                 }
                 #endregion
 
-                if (Type == WallpaperType.Normal)//如果是静态壁纸
+                if (Type == WallpaperType.Picture)//如果是静态壁纸
                 {
                     WallpaperHelper.SetAsWalpaper(Fully_2K);
                 }
@@ -265,7 +265,7 @@ namespace Wallpaper.Models
                 }
                 #endregion
 
-                if (Type == WallpaperType.Normal)//如果是静态壁纸
+                if (Type == WallpaperType.Picture)//如果是静态壁纸
                 {
                     WallpaperHelper.SetAsWalpaper(Fully_1080P);
                 }
@@ -337,7 +337,7 @@ namespace Wallpaper.Models
             // a logged-in VIP account; user uploads and static wallpapers always return true.
             if (UserUpload == 0)//如果该壁纸不是用户上传的（是管理员上传的，有会员权限）
             {
-                if (Type == WallpaperType.Animation)//如果是动态壁纸
+                if (Type == WallpaperType.Video)//如果是动态壁纸
                 {
                     // The || short-circuits, so CurrentAccount is read only when IsLogin is true.
                     if (!TorlaVex.Account.AccountManager.Instance.IsLogin || !TorlaVex.Account.AccountManager.Instance.CurrentAccount.IsVip)//没登录，没开通

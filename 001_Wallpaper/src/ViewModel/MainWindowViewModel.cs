@@ -361,8 +361,8 @@ namespace Wallpaper.ViewModel
             // The visibility change goes through the dispatcher, so this method can be called from
             // a non-UI thread. Every page except desktop beautification shows the carousel list.
             Application.Current.Dispatcher.Invoke(() => MainWindow.CarouselList.Visibility = Visibility.Visible);
-            frameNavigationService.NavigateTo<WallpaperNavigationViewModel>(ConstPageKeys.AnimateWallpaper,v => v.Type = WallpaperType.AnimatedWallpaper);
-            AnalysisReportHelper.Report_TypeClick(WallpaperType.AnimatedWallpaper.ToString());
+            frameNavigationService.NavigateTo<WallpaperNavigationViewModel>(ConstPageKeys.AnimateWallpaper,v => v.Type = WallpaperType.Video);
+            AnalysisReportHelper.Report_TypeClick(WallpaperType.Video.ToString());
         }
 
         /// <summary>
@@ -371,8 +371,8 @@ namespace Wallpaper.ViewModel
         public void NavigateToWallpaper()
         {
             Application.Current.Dispatcher.Invoke(() => MainWindow.CarouselList.Visibility = Visibility.Visible);
-            frameNavigationService.NavigateTo<WallpaperNavigationViewModel>(ConstPageKeys.Wallpaper,v => v.Type = WallpaperType.Wallpaper);
-            AnalysisReportHelper.Report_TypeClick(WallpaperType.Wallpaper.ToString());
+            frameNavigationService.NavigateTo<WallpaperNavigationViewModel>(ConstPageKeys.Wallpaper,v => v.Type = WallpaperType.Picture);
+            AnalysisReportHelper.Report_TypeClick(WallpaperType.Picture.ToString());
         }
 
         /// <summary>
@@ -397,7 +397,7 @@ namespace Wallpaper.ViewModel
 
         public void NavigateToDesktopBeautification()
         {
-            frameNavigationService.NavigateTo<WallpaperNavigationViewModel>(ConstPageKeys.DesktopBeautification, v => v.Type = WallpaperType.DesktopBeautification);
+            frameNavigationService.NavigateTo<WallpaperNavigationViewModel>(ConstPageKeys.DesktopBeautification, v => v.Type = WallpaperType.Beautification);
             // Desktop beautification is the only page that hides the carousel list. The navigation
             // happens before the list is collapsed.
             Application.Current.Dispatcher.Invoke(() => MainWindow.CarouselList.Visibility = Visibility.Collapsed);

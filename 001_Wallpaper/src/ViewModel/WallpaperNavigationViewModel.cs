@@ -104,11 +104,11 @@ namespace Wallpaper.ViewModel
 
         public void SelectedCategoryChanged()
         {
-            if (Type != Infrastructure.Enum.WallpaperType.TaskBar)
+            if (Type != Infrastructure.Enum.WallpaperType.Beautification)
             {
                 if (SelectedCategory != null)
                 {
-                    if (SelectedCategory == "首页" && Type == Infrastructure.Enum.WallpaperType.DynamicWallpaper)
+                    if (SelectedCategory == "首页" && Type == Infrastructure.Enum.WallpaperType.Video)
                         NavigateToHome();
                     else
                         NavigateToCategory();
@@ -163,11 +163,11 @@ namespace Wallpaper.ViewModel
         }
         protected override void Navigated()
         {
-            if (Type != Infrastructure.Enum.WallpaperType.TaskBar)
+            if (Type != Infrastructure.Enum.WallpaperType.Beautification)
             {
                 if (!_Initial_)
                 {
-                    var temp = Type == Infrastructure.Enum.WallpaperType.StaticWallpaper ? DataSourceHelper.OssDS.Categorys_0 : DataSourceHelper.OssDS.Categorys_1;
+                    var temp = Type == Infrastructure.Enum.WallpaperType.Picture ? DataSourceHelper.OssDS.Categorys_0 : DataSourceHelper.OssDS.Categorys_1;
                     temp.Insert(0, "首页");
                     temp.Insert(1, "最新");
                     Categories = temp.ToArray();

@@ -436,7 +436,7 @@ namespace Wallpaper.ViewModels
 
                 ((LocalDataIndexModel)DataSourceHelper.LocalDS).WallpaperModels.Add(assetDescription);
                 //设置jpg为缩略图文件
-                DataSourceHelper.SetLocalWallpaper(filePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Thumbnail);
+                DataSourceHelper.SetLocalWallpaper(filePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Resolution_Visual);
                 //设置静态图文件为静态壁纸
                 DataSourceHelper.SetLocalWallpaper(staticFilePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Original);
                 // The new entry is added to the index and both files are registered before the
@@ -481,7 +481,7 @@ namespace Wallpaper.ViewModels
                 ((LocalDataIndexModel)DataSourceHelper.LocalDS).WallpaperModels.Add(assetDescription);
 
                 //设置jpg为缩略图文件
-                DataSourceHelper.SetLocalWallpaper(jpgFilePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Thumbnail);
+                DataSourceHelper.SetLocalWallpaper(jpgFilePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Resolution_Visual);
                 //设置视频文件为动态壁纸
                 DataSourceHelper.SetLocalWallpaper(videoFilePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Original);
                 DataSourceHelper.UpdateLocalDataSource();

@@ -1,5 +1,6 @@
 /*
- * Video resolution levels whose numeric values rise with resolution, from 0 to 4.
+ * Video resolution levels whose numeric values rise with resolution, from 0 to 4, then the kinds of
+ * picture file a wallpaper has (5 to 9).
  */
 using System;
 
@@ -37,11 +38,6 @@ namespace Wallpaper.Infrastructure.Enum
         /// <summary>
         /// 用户导入的原文件（本地整图，与 1080P/2K 整图同类）
         /// </summary>
-        Original = 9,
-
-        /// <summary>
-        /// 用户导入的缩略图，即预览图
-        /// </summary>
-        Thumbnail = Resolution_Visual
+        Original = 9
     }
 }

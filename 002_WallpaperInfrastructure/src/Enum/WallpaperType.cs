@@ -1,5 +1,5 @@
 /*
- * Wallpaper content kinds with fixed integer values 0 to 4; Picture, value 0, is the default.
+ * Wallpaper content kinds with fixed integer values 0 to 5; Picture, value 0, is the default.
  */
 namespace Wallpaper.Infrastructure.Enum
 {
@@ -13,20 +13,6 @@ namespace Wallpaper.Infrastructure.Enum
         Web = 2,
         Exe = 3,
         Beautification = 4,
-
-        // Names the callers use for the same kinds.
-        Normal = Picture,
-        static_ = Picture,
-        Wallpaper = Picture,
-        StaticWallpaper = Picture,
-        A = Picture,
-        Animation = Video,
-        dynamic = Video,
-        Dynamic = Video,
-        AnimatedWallpaper = Video,
-        DynamicWallpaper = Video,
-        TaskBar = Beautification,
-        DesktopBeautification = TaskBar,
 
         /// <summary>
         /// 用户自定义（轮播）
