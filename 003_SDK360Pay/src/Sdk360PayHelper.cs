@@ -90,7 +90,7 @@ namespace SDK360Pay
 
             try
             {
-                uint ticket = SDK360Wrapper.SDK360_AsyncPay(orderRequest.ToOderRequest(), callback, s_r_PayStatusCallback);
+                SDK360Wrapper.SDK360_AsyncPay(orderRequest.ToOderRequest(), callback, s_r_PayStatusCallback);
             }
             catch
             {

@@ -93,10 +93,10 @@ namespace SDK360Pay.Models
 
 
         /// <summary>
-        /// Despite the name, this reads from the native request struct. A UserId longer than 39
-        /// characters cannot come from it, so the setter check never throws here.
+        /// Reads from the native request struct. A UserId longer than 39 characters cannot come
+        /// from it, so the setter check never throws here.
         /// </summary>
-        internal void CopyFromOderResponse(SdkOrderRequest oderRequest)
+        internal void CopyFromOderRequest(SdkOrderRequest oderRequest)
         {
             Amount = oderRequest.dwAmount;
             DeductionAmount = oderRequest.dwDeductionAmount;
