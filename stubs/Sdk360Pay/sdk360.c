@@ -1,7 +1,7 @@
 /*
  * Stand-in for the native 360 payment SDK (Sdk_360\x64\360Lysdk64.dll, Sdk_360\x86\360Lysdk.dll),
  * a billing service this machine can't have. Mono binds it through the <dllmap> in SDK360Pay.dll.config.
- * It checks a request as the struct comments in 003_SDK360Pay/src/Native/SDK360Native.cs say, issues
+ * It checks a request as the struct comments in SDK360Pay/src/Native/SDK360Native.cs say, issues
  * a ticket and a QR link built from the order, and reports the status through the callback. It answers
  * unpaid: an order only ever waits for payment, then expires; no order reaches a paid status through it.
  */
