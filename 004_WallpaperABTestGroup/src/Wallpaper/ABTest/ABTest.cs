@@ -34,7 +34,7 @@ namespace Wallpaper.ABTest
         /// <summary>
         /// 获取当前AB测试组(针对新用户)
         /// </summary>
-        public static Enums NewUserGetRoleGroup<Enums>(string testName, bool isNewUser) where Enums : struct, Enum
+        public static TEnum NewUserGetRoleGroup<TEnum>(string testName, bool isNewUser) where TEnum : struct, Enum
         {
             // Both entry points require Initialize first, so that Platform and the server settings
             // are set.
@@ -82,19 +82,19 @@ namespace Wallpaper.ABTest
             }
             // With no draw, the enum's first member is written. It then sticks, even if the test
             // opens later.
-            groupName = groupName == null ? new Enums().ToString() : groupName;
+            groupName = groupName == null ? new TEnum().ToString() : groupName;
             Registry.SetValue(RegPath, testName, groupName);
             // The comparison ignores case. An unknown stored name returns the default but stays in
             // the registry unchanged.
-            var isSuccess = Enum.TryParse(groupName, true, out Enums abEnum);
-            return isSuccess ? abEnum : new Enums();
+            var isSuccess = Enum.TryParse(groupName, true, out TEnum abEnum);
+            return isSuccess ? abEnum : new TEnum();
         }
 
 
         /// <summary>
         /// 获取当前AB测试组（针对老用户）
         /// </summary>
-        public static Enums OldUserGetRoleGroup<Enums>(string testName, bool isNewUser) where Enums : struct, Enum
+        public static TEnum OldUserGetRoleGroup<TEnum>(string testName, bool isNewUser) where TEnum : struct, Enum
         {
             if (!IsInitialize)
             {
@@ -135,10 +135,10 @@ namespace Wallpaper.ABTest
                     }
                 }
             }
-            groupName = groupName == null ? new Enums().ToString() : groupName;
+            groupName = groupName == null ? new TEnum().ToString() : groupName;
             Registry.SetValue(RegPath, testName, groupName);
-            var isSuccess = Enum.TryParse(groupName, true, out Enums abEnum);
-            return isSuccess ? abEnum : new Enums();
+            var isSuccess = Enum.TryParse(groupName, true, out TEnum abEnum);
+            return isSuccess ? abEnum : new TEnum();
         }
     }
 }
