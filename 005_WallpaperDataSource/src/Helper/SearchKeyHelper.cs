@@ -53,10 +53,10 @@ namespace Wallpaper.DataSource.Helper
                 }
                 // A channel entry with an empty keyword list also falls back to the "Default"
                 // entry.
-                var a = PlatformSearchKeyModels.FirstOrDefault(x => x.Platform == AppConfigManager.PackageChannel.ToString());
-                if (a != null)
+                var channelSearchKeys = PlatformSearchKeyModels.FirstOrDefault(x => x.Platform == AppConfigManager.PackageChannel.ToString());
+                if (channelSearchKeys != null)
                 {
-                    PlatformSearchItems = a.SearchKeyList;
+                    PlatformSearchItems = channelSearchKeys.SearchKeyList;
                     if (PlatformSearchItems.Count <= 0)
                     {
                         PlatformSearchItems = PlatformSearchKeyModels.FirstOrDefault(x => x.Platform == "Default").SearchKeyList;
@@ -68,7 +68,7 @@ namespace Wallpaper.DataSource.Helper
                 }
                 SearchItemsCount = PlatformSearchItems.Count;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Without a "Default" entry, or any data yet, there are no search items.
                 PlatformSearchItems = PlatformSearchKeyModels?.FirstOrDefault(x => x.Platform == "Default")?.SearchKeyList;
@@ -91,11 +91,10 @@ namespace Wallpaper.DataSource.Helper
                 {
                     CurrentSearchItems = 1;
                 }
-                List<SearchWordModel> searchWordModels = new List<SearchWordModel>();
                 // Picks the group whose Sort equals the cursor, so groups are expected to be
                 // numbered 1 to N; if no group has that number the result is null, the loop throws
                 // and the caller gets null.
-                searchWordModels = PlatformSearchItems.FirstOrDefault(x => x.Sort == CurrentSearchItems)?.SearchKeyItem.OrderBy(x => x.No).ToList();
+                List<SearchWordModel> searchWordModels = PlatformSearchItems.FirstOrDefault(x => x.Sort == CurrentSearchItems)?.SearchKeyItem.OrderBy(x => x.No).ToList();
                 ObservableCollection<SearchWordModel> searchWords = new ObservableCollection<SearchWordModel>();
                 foreach (var item in searchWordModels)
                 {
@@ -103,7 +102,7 @@ namespace Wallpaper.DataSource.Helper
                 }
                 return searchWords;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return null;
             }

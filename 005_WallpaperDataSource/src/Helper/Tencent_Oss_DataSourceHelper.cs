@@ -39,8 +39,7 @@ public class Tencent_Oss_DataSourceHelper
             else
             {
                 //仅自动切换数据流
-                bool b = AppManager.Current.ABTest.IsRole("DataSourceText20250401", "B");
-                if (b)
+                if (AppManager.Current.ABTest.IsRole("DataSourceText20250401", "B"))
                 {
                     dataSource = new TencentDataSource();
                 }

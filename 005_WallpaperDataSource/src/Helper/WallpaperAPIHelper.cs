@@ -502,12 +502,12 @@ public class WallpaperAPIHelper
 
         // data may be a list of records shaped as pk/fields; a first entry with pk above 0 marks
         // that shape.
-        var fieldForders = ConvertJson<QuerySet<T>[]>(commonResponse.data);
+        var querySets = ConvertJson<QuerySet<T>[]>(commonResponse.data);
 
-        if (fieldForders != null && fieldForders.Length > 0 && fieldForders[0].pk > 0)
+        if (querySets != null && querySets.Length > 0 && querySets[0].pk > 0)
         { //如果是二级Data序列化的
             var models = new List<T>();
-            foreach (var query in fieldForders)
+            foreach (var query in querySets)
             {
                 // The key lives outside fields, so it is copied into Id before the record is
                 // returned.
@@ -590,7 +590,7 @@ public class WallpaperAPIHelper
         try
         {
             // 尝试解析 JSON 字符串
-            var jsonDocument = System.Text.Json.JsonDocument.Parse(input);
+            System.Text.Json.JsonDocument.Parse(input);
 
             // 如果没有抛出异常，则该字符串是有效的 JSON
             return true;

@@ -16,7 +16,7 @@ namespace Wallpaper.DataSource.Helper
 
         private static bool isInit { get; set; }
 
-        private static string cacheFolderPath2 { get; set; }
+        private static string packageFolderPath { get; set; }
 
         private static string historyRecordPath { get; set; }
 
@@ -73,7 +73,7 @@ namespace Wallpaper.DataSource.Helper
             var packageName = Config.AppConfigManager.PackageName;
             cacheFolderPath = Path.Combine(folderPath, packageName, "CacheData");
             localFolderPath = Path.Combine(folderPath, packageName, "SaveData");
-            cacheFolderPath2 = Path.Combine(folderPath, packageName);
+            packageFolderPath = Path.Combine(folderPath, packageName);
             DatabaseVersionFolderPath = Path.Combine(folderPath, packageName, "Database");
             WallpaperClockFolderPath = Path.Combine(folderPath, packageName, "WallpaperClock");
             ClockResourceFolderPath = Path.Combine(folderPath, packageName, "Resource");
@@ -81,7 +81,7 @@ namespace Wallpaper.DataSource.Helper
             cosPath = Path.Combine(folderPath, packageName, "CosConfig");
             
              
-            historyRecordPath = Path.Combine(cacheFolderPath2, "History");
+            historyRecordPath = Path.Combine(packageFolderPath, "History");
             historyBeautificationFileDataPath = Path.Combine(historyRecordPath, "Beautification");
 
             // FolderCheck creates these folders on the spot during type initialisation, before
@@ -109,7 +109,7 @@ namespace Wallpaper.DataSource.Helper
             }
             WallpaperClockPath = Path.Combine(WallpaperClockFolderPath, "WallpaperClock.json");
             WallpaperClockVersionPath = Path.Combine(WallpaperClockFolderPath, "WallpaperClockVersion.txt");
-            localFileDataPath = Path.Combine(cacheFolderPath2, "Local");
+            localFileDataPath = Path.Combine(packageFolderPath, "Local");
             historyRecordDataSourcePath = Path.Combine(historyRecordPath, "Data.json");
             localFileDataSourcePath = Path.Combine(localFileDataPath, "Data.json");
 
@@ -117,7 +117,7 @@ namespace Wallpaper.DataSource.Helper
             // builds any missing parent folders itself.
             DirectoryList.Add(cacheFolderPath);
             DirectoryList.Add(localFolderPath);
-            DirectoryList.Add(cacheFolderPath2);
+            DirectoryList.Add(packageFolderPath);
             DirectoryList.Add(DatabaseVersionFolderPath);
             DirectoryList.Add(WallpaperClockFolderPath);
             DirectoryList.Add(ClockResourceFolderPath);
@@ -301,7 +301,7 @@ namespace Wallpaper.DataSource.Helper
 
                 // If no branch set a name, fileName stays empty, the combined path is the
                 // Beautification folder itself, and File.Exists returns false for it.
-                var file = Path.Combine(historyBeautificationFileDataPath, $"{fileName}");
+                var file = Path.Combine(historyBeautificationFileDataPath, fileName);
                 // filePath is set to the expected location even when the file is missing, so
                 // callers can download to it.
                 filePath = file;

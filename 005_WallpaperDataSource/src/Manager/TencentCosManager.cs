@@ -31,8 +31,8 @@ namespace Wallpaper.DataSource.Manager
 
         private string nextMarker;
 
-        private string regionVar = "ap-shanghai";//地域名称
-        private string bucketVar = "bucket-guangzhou-1250000000";//存储桶名称，命名规则为[bucket名]-[appid]
+        private string region = "ap-shanghai";//地域名称
+        private string bucket = "bucket-guangzhou-1250000000";//存储桶名称，命名规则为[bucket名]-[appid]
 
         public static TencentCosManager Instance
         {
@@ -61,11 +61,9 @@ namespace Wallpaper.DataSource.Manager
         /// to sign this request. InitCosXml reads the "Credentials" entry of the returned
         /// dictionary.
         /// </summary>
-        private Dictionary<string, object> GetCredentialDemo()
+        private Dictionary<string, object> GetCredential()
         {
 
-            string bucket = bucketVar;
-            string region = regionVar;
             // "*" lets the temporary key act on any object path in the bucket.
             string allowPrefix = "*";
             // Upload actions, and the existence check and listing that DoesObjectExist and the
@@ -117,12 +115,12 @@ namespace Wallpaper.DataSource.Manager
         public void InitCosXml()
         {
 
-            var dictionary = GetCredentialDemo();
+            var dictionary = GetCredential();
             // Indexing throws if the STS response has no "Credentials" entry. If the entry is not
             // a JObject, credential is null and the lookups below throw.
             var credential = dictionary["Credentials"] as Newtonsoft.Json.Linq.JObject;
             CosXmlConfig config = new CosXmlConfig.Builder()
-               .SetRegion(regionVar)
+               .SetRegion(region)
                .Build();
 
             // The client uses a 600-second key window, e.g. 1700000000 to 1700000600, which fits
@@ -141,7 +139,7 @@ namespace Wallpaper.DataSource.Manager
         }
 
         /// <summary>
-        /// Uploads content as UTF-8 bytes under key in bucketVar. Returns false instead of throwing
+        /// Uploads content as UTF-8 bytes under key in the bucket. Returns false instead of throwing
         /// on any COS client or server exception. The optional action runs on every progress
         /// callback and receives no progress values.
         /// </summary>
@@ -149,16 +147,13 @@ namespace Wallpaper.DataSource.Manager
         {
             try
             {
-                byte[] cosContent = new byte[1024];
-                PutObjectRequest request = new PutObjectRequest(bucketVar, key, System.Text.Encoding.UTF8.GetBytes(content));
+                PutObjectRequest request = new PutObjectRequest(bucket, key, System.Text.Encoding.UTF8.GetBytes(content));
                 request.SetCosProgressCallback(delegate (long completed, long total)
                 {
                     action?.Invoke();
                 });
 
                 PutObjectResult result = cosXml.PutObject(request);
-                string eTag = result.eTag;
-                string crc64 = result.crc64ecma;
 
                 return result.IsSuccessful();
             }
@@ -182,9 +177,8 @@ namespace Wallpaper.DataSource.Manager
             // absent.
             try
             {
-                DoesObjectExistRequest request = new DoesObjectExistRequest(bucketVar, key);
-                bool exist = cosXml.DoesObjectExist(request);
-                return exist;
+                DoesObjectExistRequest request = new DoesObjectExistRequest(bucket, key);
+                return cosXml.DoesObjectExist(request);
             }
             catch (COSXML.CosException.CosClientException)
             {
@@ -200,11 +194,11 @@ namespace Wallpaper.DataSource.Manager
         /// </summary>
         public void GetBucketNextPage()
         {
-            // Lists bucketVar from nextMarker onward and only prints the result; the marker then
+            // Lists the bucket from nextMarker onward and only prints the result; the marker then
             // moves on, so repeated calls page through the bucket.
             try
             {
-                GetBucketRequest request = new GetBucketRequest(bucketVar);
+                GetBucketRequest request = new GetBucketRequest(bucket);
                 request.SetMarker(nextMarker);
                 GetBucketResult result = cosXml.GetBucket(request);
                 ListBucket listBucket = result.listBucket;
@@ -234,7 +228,7 @@ namespace Wallpaper.DataSource.Manager
             try
             {
                 List<string> list = new List<string>();
-                GetBucketRequest request = new GetBucketRequest(bucketVar);
+                GetBucketRequest request = new GetBucketRequest(bucket);
                 request.SetPrefix(key);//设置路径前缀
                 request.SetDelimiter("/");//设置分隔符，一般为“/”
                 GetBucketResult result = cosXml.GetBucket(request);
