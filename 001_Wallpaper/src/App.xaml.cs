@@ -55,7 +55,7 @@ namespace Wallpaper
         /// </summary>
         public static DataServicesPlatform platform = DataServicesPlatform.Official;
 
-        private string FixedSddress;
+        private string FixedAddress;
         /// <summary>
         /// Points at the service executable in the install directory, not at the copy under
         /// AppData, and is the path handed to the elevated installer.
@@ -69,8 +69,6 @@ namespace Wallpaper
             InitializeComponent();
             // Implicit styles keyed by Window do not reach subclasses such as MainWindow, so the
             // theme's Window style is made the default Style for every Window.
-            // Implicit styles match only the exact type. This makes the Window style from App.xaml
-            // the default for every Window subclass as well.
             FrameworkElement.StyleProperty.OverrideMetadata(typeof(Window), new FrameworkPropertyMetadata
             {
                 DefaultValue = FindResource(typeof(Window))
@@ -87,8 +85,7 @@ namespace Wallpaper
             ABTestSetting();
             AnalysisReportHelper.Report_Start(platform);
             // The first-run flag becomes the isActive argument of SemDataGet.
-            bool isFirstRun = InstallHelper.IsFirstRun();
-            SemDataGet(isFirstRun);
+            SemDataGet(InstallHelper.IsFirstRun());
             RegisterException();
             Login();//登录，在最后，可能提示框
             ChangeTheScale();
@@ -108,7 +105,6 @@ namespace Wallpaper
             }
 
             string sourceFolder = AppDomain.CurrentDomain.BaseDirectory + "WindowsService";
-            string targetFolder = serviceFolder;
             // Files are copied only when the service executable is missing there, so an existing
             // copy is never refreshed here; a file that fails to copy is skipped and the loop
             // moves on.
@@ -119,7 +115,7 @@ namespace Wallpaper
                     try
                     {
                         string fileName = Path.GetFileName(file);
-                        string targetFile = Path.Combine(targetFolder, fileName);
+                        string targetFile = Path.Combine(serviceFolder, fileName);
                         File.Copy(file, targetFile, true);
                         Console.WriteLine("复制文件：" + fileName);
                     }
@@ -129,12 +125,12 @@ namespace Wallpaper
                 }
             }
             Console.WriteLine("所有文件已复制完成。");
-            FixedSddress = serviceFolder;
+            FixedAddress = serviceFolder;
 
             if (IsServiceExisted(serviceName))
             {
-                string serviceVersion = FileVersionInfo.GetVersionInfo(FixedSddress + "\\WallpaperService.exe").FileVersion;
-                if (ResourceAssembly.GetName().Version.ToString() != serviceVersion.ToString())
+                string serviceVersion = FileVersionInfo.GetVersionInfo(FixedAddress + "\\WallpaperService.exe").FileVersion;
+                if (ResourceAssembly.GetName().Version.ToString() != serviceVersion)
                 {
                     // The helper is started through the shell with the runas verb, which needs
                     // UseShellExecute, so Windows asks for elevation; if the user declines,
@@ -223,7 +219,7 @@ namespace Wallpaper
             }
             catch (Exception ex)
             {
-                HandyControl.Controls.MessageBox.Show(ex.Message.ToString(), null, MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
+                HandyControl.Controls.MessageBox.Show(ex.Message, null, MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
             }
         }
 
@@ -302,8 +298,6 @@ namespace Wallpaper
                 // the first match is changed.
                 if (dictionary.Source?.OriginalString.TrimStart('/').StartsWith("ScaleMultiplierResource/InterfaceZoomRatio") == true)
                 {
-                    // A Zoomtype that is null or not recognised falls back to the full-size
-                    // dictionary.
                     // The three known Zoomtype values select the base, 09 and 07 dictionaries; any
                     // other value, empty included, falls back to the base file.
                     switch (ConfigHelper.Instance.Zoomtype)
@@ -402,11 +396,9 @@ namespace Wallpaper
             ABTest.ABTest.Initialize(App.platform);
             // The assigned group is attached to analytics user info so that reports can be split
             // by group.
-            PriceTestGroup priceGroup = ABTest.ABTest.NewUserGetRoleGroup<PriceTestGroup>("PriceTestGroup", InstallHelper.IsNewUser);
-            AlgorithmTestGroup algorithmGroup = ABTest.ABTest.NewUserGetRoleGroup<AlgorithmTestGroup>("AlgorithmTestGroup", InstallHelper.IsNewUser);
-            TestGroup = priceGroup;
-            CurrentAlgorithmTestGroup = algorithmGroup;
-            AnalysisManager.AddUserInfoKeyValue("PriceTestGroup", priceGroup.ToString());
+            TestGroup = ABTest.ABTest.NewUserGetRoleGroup<PriceTestGroup>("PriceTestGroup", InstallHelper.IsNewUser);
+            CurrentAlgorithmTestGroup = ABTest.ABTest.NewUserGetRoleGroup<AlgorithmTestGroup>("AlgorithmTestGroup", InstallHelper.IsNewUser);
+            AnalysisManager.AddUserInfoKeyValue("PriceTestGroup", TestGroup.ToString());
             AnalysisManager.AddUserInfoKeyValue("AlgorithmTestGroup", CurrentAlgorithmTestGroup.ToString());
         }
 
@@ -418,15 +410,11 @@ namespace Wallpaper
             PaymentManager.Initialize("YOUR_PAYMENT_APP_ID", "YOUR_PRODUCT_ID", "YOUR_APP_SECRET", "YOUR_MERCHANT_ID", "YOUR_PARTNER_ID", "YOUR_PRIVATE_KEY", ResourceAssembly.GetName().Version.ToString());
             // The handler is attached before LoginByAuto, so a sign-in that ends during that call
             // is still reported.
-            // The handler is attached before LoginByAuto, so an automatic login also reports
-            // success.
             AccountManager.Instance.LoginStatusChanged += Instance_LoginStatusChanged;
             //本地保存有登录标记并且存在有效登录身份认证信息，那么做登录处理
             AccountManager.Instance.LoginByAuto();
             // Resets the coupon flag once 12 or more hours have passed since the last collection,
             // e.g. collected at 08:00 and checked at 20:00 gives 12 hours.
-            // The coupon flag is cleared once 12 hours have passed since collection. For example,
-            // a coupon collected at 09:00 is reset at any launch from 21:00 onward.
             if ((DateTime.Now - ConfigHelper.Instance.CouponCollectionTime).TotalHours >= 12d)
             {
                 ConfigHelper.Instance.IsGetCoupon = false;
@@ -465,8 +453,7 @@ namespace Wallpaper
         private bool VoidSameProgress()
         {
             // On a second launch the single-instance library cleans up and the app asks to shut
-            // down with code 100.
-            // AppName is the key for single-instance detection, and changing it would let two
+            // down with code 100. AppName is the key for single-instance detection, and changing it would let two
             // copies run together.
             if (!SingleInstance<App>.InitializeAsFirstInstance(AppName))
             {
@@ -497,15 +484,7 @@ namespace Wallpaper
         private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
             // Marking the exception observed keeps it from escalating; it is only reported.
-            // Marking the exception as observed keeps an unobserved task fault from escalating to
-            // the process.
             e.SetObserved();//将任务标记为监视过的。
-            string message = e.Exception.Message;
-            if (e.Exception.InnerException != null)
-            {
-                message += e.Exception.InnerException.StackTrace;
-            }
-            message += e.Exception.StackTrace;
             AnalysisReportHelper.Report_Exception(e.Exception);
         }
 
@@ -516,12 +495,6 @@ namespace Wallpaper
             if (e.Handled) return;
             // Setting Handled keeps the UI running after the exception has been reported.
             e.Handled = true;
-            string message = e.Exception.Message;
-            if (e.Exception.InnerException != null)
-            {
-                message += e.Exception.InnerException.StackTrace;
-            }
-            message += e.Exception.StackTrace;
             AnalysisReportHelper.Report_Exception(e.Exception);
         }
 
@@ -530,12 +503,6 @@ namespace Wallpaper
             // Same handling as the application-level handler, attached to the dispatcher's own
             // event.
             e.Handled = true;
-            string message = e.Exception.Message;
-            if (e.Exception.InnerException != null)
-            {
-                message += e.Exception.InnerException.StackTrace;
-            }
-            message += e.Exception.StackTrace;
             AnalysisReportHelper.Report_Exception(e.Exception);
         }
 
@@ -563,8 +530,6 @@ namespace Wallpaper
                 {
                     builder.Append(e.ExceptionObject);
                 }
-                // If the thrown object is not an Exception the cast fails, and the catch reports
-                // that failure instead.
                 // When ExceptionObject is not an Exception, this cast throws, and the catch
                 // reports that cast error instead.
                 AnalysisReportHelper.Report_Exception((Exception)e.ExceptionObject);
@@ -607,8 +572,6 @@ namespace Wallpaper
                     return false;
                 }
 
-                // For any other arguments, shutdown with code 100 is queued after one second and
-                // marshalled back to the UI thread.
                 // Task.Run lets this call return to the caller at once. After one second this
                 // copy shuts down with code 100, so exit reporting and wallpaper cleanup are
                 // skipped.

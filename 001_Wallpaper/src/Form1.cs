@@ -67,7 +67,7 @@ namespace Wallpaper
             g.Dispose();
             // Physical over logical height; e.g. 1620 physical lines against 1080 logical gives
             // 1.5 at 150% scaling.
-            return (float)PhysicalScreenHeight / (float)LogicalScreenHeight;
+            return (float)PhysicalScreenHeight / LogicalScreenHeight;
         }
 
         // Objects for animation
@@ -106,15 +106,15 @@ namespace Wallpaper
         private void timer1_Tick(object sender, EventArgs e)
         {
             // Get wallpaper size
-            RECT mainWindowHandle;
-            GetWindowRect(GetWallpaperHWND(), out mainWindowHandle);
+            RECT wallpaperRect;
+            GetWindowRect(GetWallpaperHWND(), out wallpaperRect);
             Rectangle window = new Rectangle();
-            window.X = mainWindowHandle.Left;
-            window.Y = mainWindowHandle.Top;
+            window.X = wallpaperRect.Left;
+            window.Y = wallpaperRect.Top;
             // The +1 makes the width one pixel larger than Right minus Left, so Next(0, Width) can
             // give a target on the right edge.
-            window.Width = mainWindowHandle.Right - mainWindowHandle.Left + 1;
-            window.Height = mainWindowHandle.Bottom - mainWindowHandle.Top + 1;
+            window.Width = wallpaperRect.Right - wallpaperRect.Left + 1;
+            window.Height = wallpaperRect.Bottom - wallpaperRect.Top + 1;
 
             // Get Screen; the previous tick's Graphics is released first
             g?.Dispose();
@@ -197,15 +197,15 @@ namespace Wallpaper
         public Sheep(int seed)
         {
             // Get wallpaper size
-            Form1.RECT mainWindowHandle;
+            Form1.RECT wallpaperRect;
             // The wallpaper rectangle is read at construction, so Form1_Load resizes the wallpaper
             // before creating the sheep.
-            Form1.GetWindowRect(Form1.GetWallpaperHWND(), out mainWindowHandle);
+            Form1.GetWindowRect(Form1.GetWallpaperHWND(), out wallpaperRect);
             Rectangle window = new Rectangle();
-            window.X = mainWindowHandle.Left;
-            window.Y = mainWindowHandle.Top;
-            window.Width = mainWindowHandle.Right - mainWindowHandle.Left + 1;
-            window.Height = mainWindowHandle.Bottom - mainWindowHandle.Top + 1;
+            window.X = wallpaperRect.Left;
+            window.Y = wallpaperRect.Top;
+            window.Width = wallpaperRect.Right - wallpaperRect.Left + 1;
+            window.Height = wallpaperRect.Bottom - wallpaperRect.Top + 1;
 
             // A constructor seed of 0 to 9 gives each sheep fixed size (40 to 59), walk speed (2
             // or 3) and start points on every run.
@@ -223,8 +223,8 @@ namespace Wallpaper
                 // Atan2 gives the heading toward the target, and its cosine and sine give a unit
                 // step. Casting to int truncates toward zero, so small components can round to no
                 // movement on one axis.
-                double direction = Math.Atan2((double)(targetPoint.Y - origin.Y),
-                                      (double)(targetPoint.X - origin.X));
+                double direction = Math.Atan2(targetPoint.Y - origin.Y,
+                                      targetPoint.X - origin.X);
                 double addY = Math.Sin(direction);
                 double addX = Math.Cos(direction);
 
@@ -277,8 +277,8 @@ namespace Wallpaper
                 speed = 10;
 
 
-                double direction = Math.Atan2((double)(targetPoint.Y - origin.Y),
-                                     (double)(targetPoint.X - origin.X));
+                double direction = Math.Atan2(targetPoint.Y - origin.Y,
+                                     targetPoint.X - origin.X);
                 double addY = Math.Sin(direction);
                 double addX = Math.Cos(direction);
 

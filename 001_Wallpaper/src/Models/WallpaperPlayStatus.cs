@@ -7,9 +7,6 @@ namespace Wallpaper.Models
     {
         Playing,
         AutoPause,
-        ManulPause,
-
-        // The name the widget uses for Playing.
-        Play = Playing
+        ManulPause
     }
 }

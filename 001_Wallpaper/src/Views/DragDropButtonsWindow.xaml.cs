@@ -497,7 +497,7 @@ namespace Wallpaper.Views
             IsPopup = false;
             if (ViewModelLocator.Instance.MainWindowViewModel.IsPendantTipsClose)
             {
-                if (Models.Wallpaper.PlayStatus != WallpaperPlayStatus.Play && WallpaperPlayStatus.AutoPause != Models.Wallpaper.PlayStatus)
+                if (Models.Wallpaper.PlayStatus != WallpaperPlayStatus.Playing && WallpaperPlayStatus.AutoPause != Models.Wallpaper.PlayStatus)
                 {
                     DrawingOfPendant.Source = new BitmapImage(new Uri(@"/Images/挂件-播放暂停@2x.png", UriKind.Relative));
                 }
@@ -521,7 +521,7 @@ namespace Wallpaper.Views
             {
                 this.PopupFeatures.IsOpen = false;
                 IsPopup = false;
-                if (Models.Wallpaper.PlayStatus != WallpaperPlayStatus.Play && WallpaperPlayStatus.AutoPause != Models.Wallpaper.PlayStatus)
+                if (Models.Wallpaper.PlayStatus != WallpaperPlayStatus.Playing && WallpaperPlayStatus.AutoPause != Models.Wallpaper.PlayStatus)
                 {
                     DrawingOfPendant.Source = new BitmapImage(new Uri(@"/Images/挂件-播放暂停@2x.png", UriKind.Relative));
                 }
