@@ -141,7 +141,7 @@ namespace Wallpaper.Models
                 Categorys_static.Add(item);
 
             }
-            // Index 0 is not a real category. GetWallpaperTtypeOf20 fetches the unfiltered feed
+            // Index 0 is not a real category. GetSubscribedPage fetches the unfiltered feed
             // for it and shifts the other positions by one.
             Categorys_static.Insert(0, "推荐");
 
@@ -212,7 +212,7 @@ namespace Wallpaper.Models
                         // before the fetch completes, and the rest runs later on the UI thread.
                         Application.Current.Dispatcher.Invoke(async () =>
                         {
-                            await GetWallpaperTtype();
+                            await GetSubscribedWallpapers();
                             // Stepping past the old end lands on the first new item. With 20 items
                             // at index 19, a full page makes 40 and index 20 is shown. If nothing
                             // was added, index 20 meets the check and wraps to 0.
@@ -306,7 +306,7 @@ namespace Wallpaper.Models
                 // This is a reference comparison. Only removing the exact instance shown moves the
                 // carousel; removing any other entry leaves the index and current wallpaper
                 // unchanged.
-                if ((object)CurrentWallpaper == (object)wallpaper)
+                if (CurrentWallpaper == wallpaper)
                 {
                     // The next wallpaper has moved up to CurrentIndex; past the end it wraps.
                     if (CurrentIndex >= Wallpapers.Count)
@@ -400,7 +400,7 @@ namespace Wallpaper.Models
                     {
                         Application.Current.Dispatcher.Invoke(async () =>
                         {
-                            await GetWallpaperTtype();
+                            await GetSubscribedWallpapers();
                             CurrentIndex++;
                             if (CurrentIndex >= Wallpapers.Count)
                             {
@@ -482,7 +482,7 @@ namespace Wallpaper.Models
         /// Used by paging, this adds without recording and never applies; the tick or Next applies
         /// it later.
         /// </summary>
-        private void AddWallpaperOfTtype(Wallpaper wallpaper)
+        private void AddSubscribedWallpaper(Wallpaper wallpaper)
         {
             lock (lockObject)
             {
@@ -494,15 +494,15 @@ namespace Wallpaper.Models
             }
         }
 
-        public int Get20 = 0;
-        public async Task<bool> GetWallpaperTtypeOf20(string SelectCarouselLabels,WallpaperType Type)
+        public int PageOffset = 0;
+        public async Task<bool> GetSubscribedPage(string SelectCarouselLabels,WallpaperType Type)
         {
-            List<Wallpaper> wallpapers = new List<Wallpaper>();
+            List<Wallpaper> wallpapers;
             if (SelectCarouselLabels == "推荐")
             {
-                // Get20 is the paging offset shared by both paths. The first call asks for items 0
-                // to 20 and the next for 20 to 40, until GetWallpaperTtype resets it to 0.
-                wallpapers = (await Wallpaper.GetPreviewWallpaperFromInternet(Type, Get20, Get20 + 20)).ToList();
+                // PageOffset is the paging offset shared by both paths. The first call asks for items 0
+                // to 20 and the next for 20 to 40, until GetSubscribedWallpapers resets it to 0.
+                wallpapers = (await Wallpaper.GetPreviewWallpaperFromInternet(Type, PageOffset, PageOffset + 20)).ToList();
             }
             else
             {
@@ -510,16 +510,16 @@ namespace Wallpaper.Models
                 // gives the category's position in the source list. The first real category, at
                 // list index 1, becomes 0. A label not in the list gives -2.
                 int index = (Type == WallpaperType.Picture ? Categorys_static.ToList().IndexOf(SelectCarouselLabels) : Categorys_dynamic.ToList().IndexOf(SelectCarouselLabels)) - 1;
-                wallpapers =(await Wallpaper.GetPreviewWallpaperFromInternet(Type,index,Get20, Get20 + 20)).ToList();
+                wallpapers =(await Wallpaper.GetPreviewWallpaperFromInternet(Type,index,PageOffset, PageOffset + 20)).ToList();
             }
-            Get20 += 20;
+            PageOffset += 20;
             foreach (var item in wallpapers)
             {
                 // A page may overlap what is already in the carousel, so an entry whose GUID is
                 // already present is skipped.
                 if (!Wallpapers.Any(v=>v.GUID==item.GUID))
                 {
-                    AddWallpaperOfTtype(item);
+                    AddSubscribedWallpaper(item);
                 }
 
             }
@@ -536,31 +536,31 @@ namespace Wallpaper.Models
 
         }
 
-        public async Task GetWallpaperTtype()
+        public async Task GetSubscribedWallpapers()
         {
             // Enum.Parse throws if the configured name is not a WallpaperType member. Only Picture
             // and Video have subscription lists; any other type leaves the list empty and
             // returns without fetching.
-            global::Wallpaper.Infrastructure.Enum.WallpaperType Type = (WallpaperType)Enum.Parse(typeof(WallpaperType), ConfigHelper.Instance.CarouselType);
-            List<string>strings=new List<string>();
+            WallpaperType Type = (WallpaperType)Enum.Parse(typeof(WallpaperType), ConfigHelper.Instance.CarouselType);
+            List<string>categories=new List<string>();
             switch (Type)
             {
                 case WallpaperType.Picture:
                     foreach (var item in ConfigHelper.Instance.SubscribecWallpapers)
                     {
-                        strings.Add(item);
+                        categories.Add(item);
                     }
                     break;
                 case WallpaperType.Video:
                     foreach (var item in ConfigHelper.Instance.SubscribeDynamicWallpapers)
                     {
-                        strings.Add(item);
+                        categories.Add(item);
                     }
                     break;
                 default:
                     break;
             }
-            if (strings.Count==0)
+            if (categories.Count==0)
             {
                 return;
             }
@@ -569,13 +569,13 @@ namespace Wallpaper.Models
             // runs out, paging restarts at 0 and the next category is fetched at once by
             // recursion, so one call can pass through several exhausted categories. After the last
             // one the index wraps to 0 without a fetch, so that call adds nothing.
-            if (!await GetWallpaperTtypeOf20(strings[WallpaperTypeIndex], Type))
+            if (!await GetSubscribedPage(categories[WallpaperTypeIndex], Type))
             {
-                Get20 = 0;
-                if (strings.Count-1 > WallpaperTypeIndex)
+                PageOffset = 0;
+                if (categories.Count-1 > WallpaperTypeIndex)
                 {
                     WallpaperTypeIndex++;
-                    await GetWallpaperTtype();
+                    await GetSubscribedWallpapers();
                 }
                 else
                 {

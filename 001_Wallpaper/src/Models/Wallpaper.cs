@@ -291,9 +291,9 @@ namespace Wallpaper.Models
         public void SetWallpaperAsLocal()
         {
             //1.查找本地数据源里是否有当前的GUID，有的话就不处理了
-            bool isLocalExits = DataSourceHelper.LocalDS.WallpaperModels.Any(v => { return v.GUID == GUID; });
+            bool isLocalExists = DataSourceHelper.LocalDS.WallpaperModels.Any(v => { return v.GUID == GUID; });
             // A GUID already in the local source is never saved twice.
-            if (isLocalExits) return;
+            if (isLocalExists) return;
 
             WallpaperDescriptionJsonModel jsonModel = DataSourceHelper
                 .OssDS
@@ -599,9 +599,8 @@ namespace Wallpaper.Models
         {
             return Task.Run(() =>
             {
-                Random random;
                 //随机词（用于获取随机壁纸）
-                random = new Random();
+                Random random = new Random();
 
                 var wallpapers = DataSourceHelper.OssDS.WallpaperModels.Where(v => v.Type == (int)type).ToList();
 

@@ -929,11 +929,11 @@ namespace Wallpaper.ViewModels
             {
                 return;
             }
-            // Fetches entries for the chosen categories into Wallpapers. Get20 is reset
+            // Fetches entries for the chosen categories into Wallpapers. PageOffset is reset
             // afterwards, and the first entry is applied at once rather than waiting for the first
             // interval.
-            await CarouselWallpaper.GetWallpaperTtype();
-            CarouselWallpaper.Get20 = 0;
+            await CarouselWallpaper.GetSubscribedWallpapers();
+            CarouselWallpaper.PageOffset = 0;
             // If the subscribed categories return nothing, the queue stays empty and nothing is
             // applied.
             if (CarouselWallpaper.Wallpapers.Count == 0)
