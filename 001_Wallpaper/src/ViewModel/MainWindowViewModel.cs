@@ -314,12 +314,12 @@ namespace Wallpaper.ViewModel
 
             Helpers.MaximizedMonitor.AppMaximized += MaximizedMonitor_AppMaximized;
 
-            t.Elapsed += T_Elapsed;
-            t.Start();
+            maximizedCheckTimer.Elapsed += MaximizedCheckTimer_Elapsed;
+            maximizedCheckTimer.Start();
             InitializeByConfig();
         }
 
-        private void T_Elapsed(object sender, ElapsedEventArgs e)
+        private void MaximizedCheckTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Only the first entry of Screen.AllScreens is checked for a maximized window. That
             // entry is not necessarily the primary screen.
@@ -481,7 +481,7 @@ namespace Wallpaper.ViewModel
         /// This is a System.Timers.Timer, so Elapsed runs on a thread-pool thread every 1000 ms,
         /// not on the UI thread. Its handler must not touch UI objects directly.
         /// </summary>
-        public Timer t = new Timer
+        public Timer maximizedCheckTimer = new Timer
         {
             Interval = 1000,
         };

@@ -67,8 +67,8 @@ namespace Wallpaper.ViewModel
             {
                 // The list position is shifted down by two; a name absent from the list gives -1,
                 // so the index becomes -3.
-                var TargetIndex = (Type == WallpaperType.Picture ? DataSourceHelper.OssDS.Categorys_0 : DataSourceHelper.OssDS.Categorys_1).IndexOf(category) - 2;
-                return Models.Wallpaper.GetPreviewWallpaperFromInternet(Type, TargetIndex, Wallpapers.Count(), Wallpapers.Count() + oneTimeFreshImageCount);
+                var targetIndex = (Type == WallpaperType.Picture ? DataSourceHelper.OssDS.Categorys_0 : DataSourceHelper.OssDS.Categorys_1).IndexOf(category) - 2;
+                return Models.Wallpaper.GetPreviewWallpaperFromInternet(Type, targetIndex, Wallpapers.Count(), Wallpapers.Count() + oneTimeFreshImageCount);
             }
         }
 

@@ -19,7 +19,7 @@ namespace Wallpaper.ViewModel
     /// </summary>
     public class WallpaperNavigationViewModel : NavigateViewModel
     {
-        private bool _initial_;
+        private bool _isInitialized;
         private Infrastructure.Enum.WallpaperType _type;
         private string[] _categories;
         private string _selectedCategory;
@@ -31,17 +31,17 @@ namespace Wallpaper.ViewModel
             this.frameNavigationService = frameNavigationService;
         }
 
-        private bool _Initial_
+        private bool IsInitialized
         {
-            get => _initial_;
+            get => _isInitialized;
             set
             {
-                if (_initial_ == value)
+                if (_isInitialized == value)
                 {
                     return;
                 }
 
-                _initial_ = value;
+                _isInitialized = value;
                 RaisePropertyChanged();
             }
         }
@@ -165,24 +165,23 @@ namespace Wallpaper.ViewModel
         {
             if (Type != Infrastructure.Enum.WallpaperType.Beautification)
             {
-                if (!_Initial_)
+                if (!IsInitialized)
                 {
-                    var temp = Type == Infrastructure.Enum.WallpaperType.Picture ? DataSourceHelper.OssDS.Categorys_0 : DataSourceHelper.OssDS.Categorys_1;
-                    temp.Insert(0, "首页");
-                    temp.Insert(1, "最新");
-                    Categories = temp.ToArray();
+                    var categories = Type == Infrastructure.Enum.WallpaperType.Picture ? DataSourceHelper.OssDS.Categorys_0 : DataSourceHelper.OssDS.Categorys_1;
+                    categories.Insert(0, "首页");
+                    categories.Insert(1, "最新");
+                    Categories = categories.ToArray();
                     SelectedCategory = Categories[0];
-                    _Initial_ = true;
+                    IsInitialized = true;
                 }
             }
             else
             {
-                if (!_Initial_)
+                if (!IsInitialized)
                 {
-                    var temp = new string[] { "主题套装", "鼠标", "任务栏", "小组件" };
-                    Categories = temp.ToArray();
+                    Categories = new string[] { "主题套装", "鼠标", "任务栏", "小组件" };
                     SelectedCategory = Categories[0];
-                    _Initial_ = true;
+                    IsInitialized = true;
                 }
             }
         }

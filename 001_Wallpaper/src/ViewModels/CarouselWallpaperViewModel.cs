@@ -338,9 +338,9 @@ namespace Wallpaper.ViewModels
                 CarouselWallpaper.ClearCarouselModel();
                 // Rebuilds the customization queue from RecordWallpaper, the saved custom list,
                 // after the subscription entries were cleared.
-                foreach (var a in CarouselWallpaper.RecordWallpaper)
+                foreach (var wallpaper in CarouselWallpaper.RecordWallpaper)
                 {
-                    CarouselWallpaper.InjectionWallpaperModel(a);
+                    CarouselWallpaper.InjectionWallpaperModel(wallpaper);
                 }
                 // Pausing rather than stopping keeps RecordWallpaper. Resetting the interval to 0
                 // matches the "off" state shown by the picker.
@@ -625,9 +625,9 @@ namespace Wallpaper.ViewModels
                     CarouselType = "Customization";
                     ConfigHelper.Instance.CarouselType = CarouselType;
                     CarouselWallpaper.ClearCarouselModel();
-                    foreach (var a in CarouselWallpaper.RecordWallpaper)
+                    foreach (var wallpaper in CarouselWallpaper.RecordWallpaper)
                     {
-                        CarouselWallpaper.InjectionWallpaperModel(a);
+                        CarouselWallpaper.InjectionWallpaperModel(wallpaper);
                     }
                     
                     if (CarouselWallpaper.Wallpapers.Count <= 0 && CarouselWallpaper.IsPlaying == true)
@@ -766,9 +766,9 @@ namespace Wallpaper.ViewModels
             switch (CarouselType)
             {
                 case "Video":
-                    foreach (var a in ConfigHelper.Instance.SubscribeDynamicWallpapers)
+                    foreach (var title in ConfigHelper.Instance.SubscribeDynamicWallpapers)
                     {
-                        SelectCarouselLabels.Add(a);
+                        SelectCarouselLabels.Add(title);
                     }
                     var VideoCarouselLabels = new ObservableCollection<CarouselLabelsModel>
             {
@@ -840,9 +840,9 @@ namespace Wallpaper.ViewModels
                     CarouselLabels = VideoCarouselLabels;
                     break;
                 case "Picture":
-                    foreach (var a in ConfigHelper.Instance.SubscribecWallpapers)
+                    foreach (var title in ConfigHelper.Instance.SubscribecWallpapers)
                     {
-                        SelectCarouselLabels.Add(a);
+                        SelectCarouselLabels.Add(title);
                     }
                     var PictureCarouselLabels = new ObservableCollection<CarouselLabelsModel>
             {

@@ -132,9 +132,7 @@ namespace Wallpaper.ViewModels
         {
             get
             {
-                int? f = Photos?.Count;
-                int t = PhotoLimit;
-                return f >= t;
+                return Photos?.Count >= PhotoLimit;
             }
         }
         #endregion
@@ -293,26 +291,26 @@ namespace Wallpaper.ViewModels
             Application.Current.Dispatcher.Invoke(() =>
             {
 
-                var v = ComplaintsWindow.MobilePhoneText.Text.Trim();
+                var phone = ComplaintsWindow.MobilePhoneText.Text.Trim();
                 // Any length up to 11 clears IsPhoneNumber, so only an 11-character match below
                 // can set it to true.
-                if (v.Length <= 11)
+                if (phone.Length <= 11)
                 {
-                    record = v;
+                    record = phone;
 
                     IsPhoneNumber = false;
                 }
-                if (v.Length > 11)
+                if (phone.Length > 11)
                 {
                     // Writing the text back raises TextChanged again; that pass sees the old value
                     // of 11 or fewer characters and revalidates it.
                     ComplaintsWindow.MobilePhoneText.Text = record;
-                    v = record;
+                    phone = record;
 
                 }
-                if (v.Length == 11)
+                if (phone.Length == 11)
                 {
-                    if (Regex.IsMatch(v, "^0?(13[0-9]|14[5-9]|15[012356789]|16[2567]|17[0-8]|18[0-9]|19[0-35-9])[0-9]{8}$") == false)
+                    if (Regex.IsMatch(phone, "^0?(13[0-9]|14[5-9]|15[012356789]|16[2567]|17[0-8]|18[0-9]|19[0-35-9])[0-9]{8}$") == false)
                     {
                         ComplaintsWindow.PhoneBorder.BorderBrush = Brushes.Red;
                         IsPhoneNumber = false;
@@ -328,10 +326,10 @@ namespace Wallpaper.ViewModels
         }
         private void ComplaintTextChangedMethods()
         {
-            foreach (var d in words)
+            foreach (var word in words)
             {
                 // Plain substring match, so a banned word inside a longer word is also rejected.
-                if (ComplaintsWindow.ComplaintDetails.Text.Contains(d))
+                if (ComplaintsWindow.ComplaintDetails.Text.Contains(word))
                 {
                     ComplaintsWindow.ComplaintDetailsBorder.BorderBrush = Brushes.Red;
                     IsHaveCussWord = false;
@@ -362,12 +360,12 @@ namespace Wallpaper.ViewModels
                 return;
             }
 
-            var f = new List<PhotoInfo>();
+            var files = new List<PhotoInfo>();
             if (Photos != null)
             {
                 foreach (var photo in Photos)
                 {
-                    f.Add(photo);
+                    files.Add(photo);
                 }
             }
             string currentversion = Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
@@ -380,7 +378,7 @@ namespace Wallpaper.ViewModels
             multipartdata.Add("reasons", ComplaintsWindow.ComplaintDetails.Text + "\r\n版本号：" + currentversion + "\r\n渠道：" + App.platform);
             multipartdata.Add("systemType", "windows");
             multipartdata.Add("appName", productname);
-            var multipartrequest = new MultipartRequest(Complaints_URL, multipartdata, f);
+            var multipartrequest = new MultipartRequest(Complaints_URL, multipartdata, files);
             // Runs synchronously on the calling thread; success is any response that contains
             // "200" anywhere in its text.
             string result = multipartrequest.run();

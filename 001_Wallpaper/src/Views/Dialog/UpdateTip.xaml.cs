@@ -27,9 +27,9 @@ namespace Wallpaper.Views.Dialog
             AnalysisReportHelper.Report_FunctionUse("升级弹窗点击");
             if (rbNoMoreTip.IsChecked.Value)
             {
-                var temp = new List<string>(ConfigHelper.Instance.IgnorantUpdateVersion);
-                temp.Add(Version);
-                ConfigHelper.Instance.IgnorantUpdateVersion = temp.ToArray();
+                var ignoredVersions = new List<string>(ConfigHelper.Instance.IgnorantUpdateVersion);
+                ignoredVersions.Add(Version);
+                ConfigHelper.Instance.IgnorantUpdateVersion = ignoredVersions.ToArray();
             }
         }
     }
