@@ -35,8 +35,6 @@ namespace Wallpaper.Tools
         //创建BitmapImage
         public static BitmapImage BitmapSource2BitmapImage(BitmapSource bitmapSource)
         {
-            ImageSource imageSource = bitmapSource;//合并完成的bitmapsource
-
             // JPEG is lossy, so bytes made from this image are not pixel-exact and lose any alpha.
             JpegBitmapEncoder encoder = new JpegBitmapEncoder(); //其它编码器
 
@@ -44,7 +42,7 @@ namespace Wallpaper.Tools
 
             BitmapImage bitmapImage = new BitmapImage(); //最终要存储的图片
 
-            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)imageSource));
+            encoder.Frames.Add(BitmapFrame.Create(bitmapSource));
 
             encoder.Save(ms);
 
@@ -72,8 +70,7 @@ namespace Wallpaper.Tools
                 stream_Image.Position = 0;
                 stream_Image.CopyTo(stream);
 
-                byte[] bytes = stream.ToArray();
-                return bytes;
+                return stream.ToArray();
             }
         }
 
@@ -85,8 +82,7 @@ namespace Wallpaper.Tools
         /// <returns></returns>
         public static byte[] BitmapSource2Bytes(BitmapSource bitmapSource)
         {
-            byte[] bytes = BitmapImage2Bytes(BitmapSource2BitmapImage(bitmapSource));
-            return bytes;
+            return BitmapImage2Bytes(BitmapSource2BitmapImage(bitmapSource));
         }
 
         /// <summary>
@@ -210,16 +206,14 @@ namespace Wallpaper.Tools
             byte[] png = { 137, 80, 78, 71 };
             byte[] tiff1 = { 73, 73, 42 };
             byte[] tiff2 = { 77, 77, 42 };
-            byte[] jpg1 = { 255, 216, 255 };
-            byte[] jpg2 = { 255, 216, 255 };
+            byte[] jpg = { 255, 216, 255 };
 
             if (bmp.SequenceEqual(bytes.Take(bmp.Length))) return false;
             if (gif.SequenceEqual(bytes.Take(gif.Length))) return false;
             if (png.SequenceEqual(bytes.Take(png.Length))) return false;
             if (tiff1.SequenceEqual(bytes.Take(tiff1.Length))) return false;
             if (tiff2.SequenceEqual(bytes.Take(tiff2.Length))) return false;
-            if (jpg1.SequenceEqual(bytes.Take(jpg1.Length))) return false;
-            if (jpg2.SequenceEqual(bytes.Take(jpg2.Length))) return false;
+            if (jpg.SequenceEqual(bytes.Take(jpg.Length))) return false;
 
             return true;
         }
@@ -265,11 +259,9 @@ namespace Wallpaper.Tools
         /// </summary>
         public static BitmapSource GetClipboardImage()
         {
-            BitmapSource bitmapSource = null;
             if (System.Windows.Clipboard.ContainsImage())
             {
-                bitmapSource = Clipboard.GetImage();
-                return bitmapSource;
+                return Clipboard.GetImage();
             }
             else
             {

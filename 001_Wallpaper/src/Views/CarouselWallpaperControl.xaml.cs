@@ -245,7 +245,7 @@ namespace Wallpaper.Views
         }
 
         //列表切换按钮点击
-        private void RadioButton_Click(object sender, RoutedEventArgs e)
+        private void Customization_Click(object sender, RoutedEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("切换到自定义模式"); //分析报告统计-功能列表
             // Custom mode needs no membership, so it switches straight to the custom list and
@@ -256,7 +256,7 @@ namespace Wallpaper.Views
             ToastHelper.ShowMessage("切换到自定义播放队列");
         }
 
-        private async void RadioButton_Click_1(object sender, RoutedEventArgs e)
+        private async void VideoSubscription_Click(object sender, RoutedEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("订阅动态壁纸轮播"); //分析报告统计-功能列表
             // IsLogin is tested first, so CurrentAccount is read only for a logged-in user.
@@ -284,7 +284,7 @@ namespace Wallpaper.Views
             ToastHelper.ShowMessage("切换到动态播放队列");
         }
 
-        private async void RadioButton_Click_2(object sender, RoutedEventArgs e)
+        private async void PictureSubscription_Click(object sender, RoutedEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("订阅静态壁纸轮播"); //分析报告统计-功能列表
             // Same membership gate and custom fallback as the dynamic choice.

@@ -66,7 +66,7 @@ namespace Wallpaper.Views
             this.Left = SystemParameters.PrimaryScreenWidth - 500;
             this.Top = 0;
             this.Loaded += FloatingWindow_Loaded; //设置悬浮窗体属性
-            this.Closed += MainWindow_Closed;
+            this.Closed += DragDropButtonsWindow_Closed;
             this.ContentRendered += DragDropButtonsWindow_ContentRendered;
             Models.Wallpaper.PlayStatusChanged += Wallpaper_PlayStatusChanged;
             Console.WriteLine(Utils.DpiRatio());
@@ -81,7 +81,7 @@ namespace Wallpaper.Views
         {
             // Assigning through the property also sets the menu text to match the current desktop
             // state.
-            DesktopIconVisibleOnLoad = DesktopIconHelper.IsDesktopIconVisible();
+            DesktopIconVisible = DesktopIconHelper.IsDesktopIconVisible();
             if (!ConfigHelper.Instance.IsNewUsersDisplayingTutorials)
             {
                 // 第一次启动 显示教程
@@ -105,7 +105,7 @@ namespace Wallpaper.Views
         /// </summary>
         private void DesktopIconChangeText()
         {
-            if (DesktopIconVisibleOnLoad)
+            if (DesktopIconVisible)
             {
                 //桌面图标可见
                 this.HideDesktopICONS.Text = "隐藏桌面图标";
@@ -354,7 +354,7 @@ namespace Wallpaper.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void MainWindow_Closed(object sender, EventArgs e)
+        private void DragDropButtonsWindow_Closed(object sender, EventArgs e)
         {
             // Detach from the static events so a closed widget is no longer updated.
             Models.Wallpaper.PlayStatusChanged -= Wallpaper_PlayStatusChanged;
@@ -368,7 +368,7 @@ namespace Wallpaper.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TextBlock_MouseDown(object sender, MouseButtonEventArgs e)
+        private void OpenMainWindow_MouseDown(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-打开主页面");
             Application.Current.MainWindow.Activate();
@@ -380,13 +380,13 @@ namespace Wallpaper.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TextBlock_MouseDown_1(object sender, MouseButtonEventArgs e)
+        private void ToggleDesktopIcons_MouseDown(object sender, MouseButtonEventArgs e)
         {
             DesktopIconHelper.ToggleDesktopIconVisible();
             // Read again after toggling so the menu text and the report follow the actual state,
             // not an assumed flip.
-            DesktopIconVisibleOnLoad = DesktopIconHelper.IsDesktopIconVisible();
-            if (DesktopIconVisibleOnLoad)
+            DesktopIconVisible = DesktopIconHelper.IsDesktopIconVisible();
+            if (DesktopIconVisible)
             {
                 AnalysisReportHelper.Report_FunctionUse("挂件-显示桌面图标");
             }
@@ -400,17 +400,17 @@ namespace Wallpaper.Views
         /// 获取桌面图标是否显示
         /// 修改
         /// </summary>
-        private static bool desktopiconvisibleonload;
+        private static bool desktopIconVisible;
         /// <summary>
         /// The setter raises DesktopIconAction on every assignment, even when the value is
         /// unchanged, so the menu text follows each read. It is static so the static
         /// FindSysListView32 callback can set it.
         /// </summary>
-        private static bool DesktopIconVisibleOnLoad
+        private static bool DesktopIconVisible
         {
-            get { return desktopiconvisibleonload; }
+            get { return desktopIconVisible; }
             set { 
-                desktopiconvisibleonload = value;
+                desktopIconVisible = value;
                 DesktopIconAction?.Invoke();
             }
         }
@@ -420,7 +420,7 @@ namespace Wallpaper.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TextBlock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void OpenLockScreen_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-开启锁屏");
             ConfigHelper.Instance.AutoLock = true;
@@ -432,7 +432,7 @@ namespace Wallpaper.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TextBlock_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
+        private void HideWidget_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-隐藏挂件");
             e.Handled = true;
@@ -537,7 +537,7 @@ namespace Wallpaper.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TextBlock_MouseLeftButtonDown_2(object sender, MouseButtonEventArgs e)
+        private void OpenSettings_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-右键进入设置");
             ViewModelLocator.Instance.MainWindowViewModel.SettingCommand.Execute(null);
@@ -548,7 +548,7 @@ namespace Wallpaper.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TextBlock_MouseLeftButtonDown_3(object sender, MouseButtonEventArgs e)
+        private void OpenFeedback_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AnalysisReportHelper.Report_FunctionUse("挂件-右键进入意见反馈");
             ViewModelLocator.Instance.MainWindowViewModel.ShowFeedbackCommand.Execute(null);
