@@ -276,7 +276,7 @@ namespace Wallpaper.ViewModels
         {
             // The entry is removed only if it exists both in the local index and in the displayed
             // list; if either lookup misses, nothing is deleted.
-            var local = ((LocalDataIndexModel)DataSourceHelper.LocalDS).WallpaperModels.FirstOrDefault(v => v.GUID == guid);
+            var local = DataSourceHelper.LocalDS.WallpaperModels.FirstOrDefault(v => v.GUID == guid);
             //屏幕上用于显示的
             var show = Wallpapers.FirstOrDefault(v => v.GUID == guid);
 
@@ -284,7 +284,7 @@ namespace Wallpaper.ViewModels
             {
                 Wallpapers.Remove(show);
                 DataSourceHelper.DeleteLocal(local.GUID);
-                ((LocalDataIndexModel)DataSourceHelper.LocalDS).WallpaperModels.Remove(local);
+                DataSourceHelper.LocalDS.WallpaperModels.Remove(local);
                 // The index is saved after removal so the deleted entry does not come back on the
                 // next load.
                 DataSourceHelper.UpdateLocalDataSource();
@@ -427,14 +427,14 @@ namespace Wallpaper.ViewModels
                 {
                     MD5 = md5Str,
                     GUID = guid,
-                    Type = 0,
+                    Type = (int)Wallpaper.Infrastructure.Enum.WallpaperType.Picture,
                     Name = System.IO.Path.GetFileNameWithoutExtension(staticFilePath),
                     UserUpload = 1,
                     Extension = System.IO.Path.GetExtension(staticFilePath)
                 };
 
 
-                ((LocalDataIndexModel)DataSourceHelper.LocalDS).WallpaperModels.Add(assetDescription);
+                DataSourceHelper.LocalDS.WallpaperModels.Add(assetDescription);
                 //设置jpg为缩略图文件
                 DataSourceHelper.SetLocalWallpaper(filePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Resolution_Visual);
                 //设置静态图文件为静态壁纸
@@ -471,14 +471,14 @@ namespace Wallpaper.ViewModels
                 {
                     MD5 = md5Str,
                     GUID = guid,
-                    Type = 1,
+                    Type = (int)Wallpaper.Infrastructure.Enum.WallpaperType.Video,
                     Name = System.IO.Path.GetFileNameWithoutExtension(videoFilePath),
                     UserUpload = 1,
                     Extension = System.IO.Path.GetExtension(videoFilePath)
                 };
 
 
-                ((LocalDataIndexModel)DataSourceHelper.LocalDS).WallpaperModels.Add(assetDescription);
+                DataSourceHelper.LocalDS.WallpaperModels.Add(assetDescription);
 
                 //设置jpg为缩略图文件
                 DataSourceHelper.SetLocalWallpaper(jpgFilePath, guid, Wallpaper.Infrastructure.Enum.ResolutionType.Resolution_Visual);
@@ -509,13 +509,13 @@ namespace Wallpaper.ViewModels
         {
             int? type = null;
             if (SelectedSecondNavIndex == 1)
-                type = 1;
+                type = (int)Wallpaper.Infrastructure.Enum.WallpaperType.Video;
             else if (SelectedSecondNavIndex == 2)
-                type = 0;
+                type = (int)Wallpaper.Infrastructure.Enum.WallpaperType.Picture;
 
             // Asks for a page of 20 starting at the current count, so repeated calls keep
             // appending.
-            return Wallpaper.Models.Wallpaper.GetWallpaperFromLocal(SelectedFirstNavIndex, type, Wallpapers.Count(), Wallpapers.Count() + 20);
+            return Wallpaper.Models.Wallpaper.GetWallpaperFromLocal(SelectedFirstNavIndex, type, Wallpapers.Count(), Wallpapers.Count() + oneTimeFreshImageCount);
         }
 
         protected override Wallpaper.Models.Wallpaper FindWallpaperById(string GUID)

@@ -558,15 +558,15 @@ namespace Wallpaper.ViewModels
             {
                 // A new GUID name on each call keeps frames from different picks from overwriting
                 // each other in the temp folder.
-                var temp =Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
+                var framePath =Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
 
                 // Hands VideoHelper.ExtractFrame the video, the fresh .png path and TimeSpan.Zero;
                 // the image at that path is then loaded as the preview.
-                VideoHelper.ExtractFrame(file, temp, TimeSpan.Zero);
+                VideoHelper.ExtractFrame(file, framePath, TimeSpan.Zero);
 
                 var imageSource = new BitmapImage();
                 imageSource.BeginInit();
-                imageSource.UriSource = new Uri(temp, UriKind.Absolute);
+                imageSource.UriSource = new Uri(framePath, UriKind.Absolute);
                 imageSource.EndInit();
                 WallpaperThumbnail = imageSource;
                 IsWallpaperShowThumbnail = true;

@@ -223,7 +223,7 @@ namespace Wallpaper.DataSource.Helper
         /// </summary>
         static string ByType(int type, string staticFolder, string dynamicFolder, string webFolder)
         {
-            return type == 1 ? dynamicFolder : type == 2 ? webFolder : staticFolder;
+            return type == (int)WallpaperType.Video ? dynamicFolder : type == (int)WallpaperType.Web ? webFolder : staticFolder;
         }
 
         static string FileName(string guid, ResolutionType resolutionType, string extension)
