@@ -1,5 +1,5 @@
 /*
- * Stand-in for the Windows desktop that the two WinForms programs in 001_Wallpaper call: user32
+ * Stand-in for the Windows desktop that the two WinForms programs in Wallpaper call: user32
  * (SystemParametersInfoW, MoveWindow, GetWindowRect), gdi32 (GetDeviceCaps) and WallpaperDLL.dll
  * (GetWallpaperHWND). Mono binds it through the <dllmap> in each program's .config.
  * On X11 the desktop's wallpaper window is the root window. A wallpaper handed to
