@@ -690,8 +690,6 @@ namespace Wallpaper.ViewModels
             if (pricEntities != null && pricEntities.Length > 0)
             {
                 IsLoadingPrivilegeItemsFailed = false;
-                // Sorted by Category in descending order; Reverse also flips the order of items
-                // with equal categories, because OrderBy is stable.
                 // Sorts descending by Category. Because OrderBy is stable and Reverse then flips
                 // ties, categories 1,3,2 become 3,2,1, and two items of equal category end up in
                 // reverse input order.

@@ -201,8 +201,6 @@ namespace Wallpaper.ViewModels
         {
             // Flags are checked in the order Best, Good, Worst: if Best and Good are both true,
             // "Best" is sent, and with none set the value also falls back to "Best".
-            // Priority is Best, then Good, then Worst. If Good and Worst are both true, "Good" is
-            // sent. If none is set, it falls back to "Best".
             var evluation = "";
             if (IsBestEvluation)
             {
